@@ -1,0 +1,380 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace Licensing2
+{
+    internal sealed partial class ArithmeticSupport
+    {
+        private sealed partial class BigNumberOps
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public static BigNumber MultiplyBySmall(object number, uint factor)
+            {
+                // The result has one more word than the source so the final carry has somewhere to
+                // go. The do-while reads Data[0] before any test, so the source must have at least
+                // one word.
+                BigNumber source = (BigNumber)number;
+                BigNumber result = new BigNumber(Sign.Positive, source.Length + 1u);
+                uint index = 0u;
+                ulong carry = 0uL;
+                do
+                {
+                    // This cannot overflow 64 bits: (2^32-1)*(2^32-1) + (2^32-1) = 2^64 - 2^32.
+                    carry += (ulong)source.Data[index] * (ulong)factor;
+                    result.Data[index] = (uint)carry;
+                    // The low 32 bits are stored and the high 32 bits carry into the next word.
+                    // Example: 0xFFFFFFFF * 2 = 0x1FFFFFFFE, which stores 0xFFFFFFFE and carries
+                    // 1.
+                    carry >>= 32;
+                }
+                while (++index < source.Length);
+                result.Data[index] = (uint)carry;
+                // When the last carry is zero, the top word is zero and must be trimmed so Length
+                // stays minimal.
+                TrimNumber(result);
+                return result;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public static BigNumber BinaryGcd(object first, object second)
+            {
+                BigNumber x = (BigNumber)first;
+                BigNumber y = (BigNumber)second;
+                BigNumber g = y;
+                // Euclid's steps on whole numbers run until x fits in one word. g keeps the
+                // previous divisor, so if a remainder reaches zero, g is the gcd. If x already
+                // starts with at most one word, g is still y.
+                while (x.Length > 1u)
+                {
+                    g = x;
+                    x = (BigNumber)Remainder(y, x);
+                    y = g;
+                }
+
+                if (IsEqualTo(x, 0u))
+                {
+                    return g;
+                }
+
+                // Reducing y modulo the single word xx leaves both operands as uint, so the rest
+                // can use the binary method.
+                uint xx = x.Data[0];
+                uint yy = Modulo(y, xx);
+                int shift = 0;
+                // Powers of two shared by both operands are removed here and counted in shift,
+                // then restored by the shift at the end.
+                while (((yy | xx) & 1u) == 0u)
+                {
+                    yy >>= 1;
+                    xx >>= 1;
+                    shift++;
+                }
+
+                while (yy != 0u)
+                {
+                    // Twos that the two values do not share cannot be in the gcd, so they are
+                    // dropped.
+                    while ((yy & 1u) == 0u)
+                    {
+                        yy >>= 1;
+                    }
+
+                    while ((xx & 1u) == 0u)
+                    {
+                        xx >>= 1;
+                    }
+
+                    // Both values are odd here, so their difference is even and can be halved
+                    // straight away. The gcd is unchanged.
+                    if (yy < xx)
+                    {
+                        xx = xx - yy >> 1;
+                    }
+                    else
+                    {
+                        yy = yy - xx >> 1;
+                    }
+                }
+
+                return (BigNumber)WrapUInt(xx << shift);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public static uint ModularInverse(object number, uint modulus)
+            {
+                // This is the extended Euclid method with the two remainders reduced in turn. p0
+                // and p1 hold the coefficient sizes without signs, and the two coefficients have
+                // opposite signs.
+                uint m = modulus;
+                uint a = Modulo(number, modulus);
+                uint p0 = 0u;
+                uint p1 = 1u;
+                while (a != 0u)
+                {
+                    if (a == 1u)
+                    {
+                        // a reached 1 on a step where p1 is the positive coefficient, so p1 is the
+                        // inverse as it stands.
+                        return p1;
+                    }
+
+                    p0 += m / a * p1;
+                    m %= a;
+                    if (m == 0u)
+                    {
+                        break;
+                    }
+
+                    if (m == 1u)
+                    {
+                        // m reached 1 on a step where p0's coefficient is negative, so the inverse
+                        // is modulus - p0. Example: 3 mod 7 gives p0 = 2, m = 1, result 5, and 3*5
+                        // = 15 ≡ 1 (mod 7).
+                        return modulus - p0;
+                    }
+
+                    p1 += a / m * p0;
+                    a %= m;
+                }
+
+                // Zero means no inverse exists: the number is 0 mod modulus, or it shares a factor
+                // with the modulus.
+                return 0u;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public static BigNumber Divide(object number, object modulus)
+            {
+                // A one-word modulus uses the faster uint inverse. That path returns 0 when there
+                // is no inverse instead of throwing.
+                if (((BigNumber)modulus).Length == 1u)
+                {
+                    return (BigNumber)WrapUInt(ModularInverseValue(number, ((BigNumber)modulus).Data[0]));
+                }
+
+                BigNumber[] p = new BigNumber[2];
+                p[0] = (BigNumber)WrapInt(0);
+                p[1] = (BigNumber)WrapInt(1);
+                BigNumber[] q = new BigNumber[2];
+                BigNumber[] r = new BigNumber[2];
+                r[0] = (BigNumber)WrapInt(0);
+                r[1] = (BigNumber)WrapInt(0);
+                int step = 0;
+                BigNumber a = (BigNumber)modulus;
+                BigNumber b = (BigNumber)number;
+                ModularContext context = new ModularContext((BigNumber)modulus);
+                while (IsNotEqualTo(b, 0u))
+                {
+                    // The p recurrence p[k] = p[k-2] - p[k-1]*q[k-2] (mod modulus) runs two
+                    // quotients behind the division steps, so it starts only from the third pass.
+                    if (step > 1)
+                    {
+                        BigNumber value = (BigNumber)ModularMultiply(context, p[0], Multiply(p[1], q[0]));
+                        p[0] = p[1];
+                        p[1] = value;
+                    }
+
+                    BigNumber[] division = (BigNumber[])DivideToArray(a, b);
+                    q[0] = q[1];
+                    q[1] = division[0];
+                    r[0] = r[1];
+                    r[1] = division[1];
+                    a = b;
+                    b = division[1];
+                    step++;
+                }
+
+                // r[0] is the last nonzero remainder, which is the gcd. Only a gcd of 1 lets an
+                // inverse exist.
+                if (IsNotEqualTo(r[0], 1u))
+                {
+                    throw new ArithmeticException((string)LookupText(25490));
+                }
+
+                // One more step of the recurrence brings p up to the final quotient.
+                return (BigNumber)ModularMultiply(context, p[0], Multiply(p[1], q[0]));
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static void TrimNumber(object e)
+            {
+                ((BigNumber)e).Normalize();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object WrapUInt(uint e)
+            {
+                return (BigNumber)e;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static Sign ResolveSign(object e, object o)
+            {
+                return Compare(e, o);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object WrapInt(int e)
+            {
+                return (BigNumber)e;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object ApplyUnsignedOp(object e, uint o)
+            {
+                return UnsignedOperation(e, o);
+            }
+
+            //İ Summary:
+            //     İ Shift left.
+            //İ
+            //İ Parameters:
+            //   e:
+            //     İ A.
+            //İ
+            //   o:
+            //     İ Bits.
+            //İ
+            //İ Returns:
+            //     İ A * (2^o).
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object ShiftLeft(object e, int o)
+            {
+                return (BigNumber)e << o;
+            }
+
+            //İ Summary:
+            //     İ Shift right.
+            //İ
+            //İ Parameters:
+            //   e:
+            //     İ A.
+            //İ
+            //   o:
+            //     İ Bits.
+            //İ
+            //İ Returns:
+            //     İ A / (2^o).
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object ShiftRight(object e, int o)
+            {
+                return (BigNumber)e >> o;
+            }
+
+            //İ Summary:
+            //     İ Calculates modulo.
+            //İ
+            //İ Parameters:
+            //   e:
+            //     İ Modular base.
+            //İ
+            //   o:
+            //     İ Modulo.
+            //İ
+            //İ Returns:
+            //     İ e mod o.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object Remainder(object e, object o)
+            {
+                return (BigNumber)e % (BigNumber)o;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static bool IsEqualTo(object e, uint o)
+            {
+                return (BigNumber)e == o;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static uint Modulo(object e, uint o)
+            {
+                return (BigNumber)e % o;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static uint ModularInverseValue(object e, uint o)
+            {
+                return ModularInverse(e, o);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object Multiply(object e, object o)
+            {
+                return (BigNumber)e * (BigNumber)o;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object ModularMultiply(object e, object o, object t)
+            {
+                return ((ModularContext)e).Combine((BigNumber)o, (BigNumber)t);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object DivideToArray(object e, object o)
+            {
+                return DivideWithRemainder(e, o);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static bool IsNotEqualTo(object e, uint o)
+            {
+                return (BigNumber)e != o;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object LookupText(int e)
+            {
+                return ResourceStrings.StringTable.GetString(e);
+            }
+        }
+
+        internal partial class AdapterInfoReader
+        {
+            [DllImport("iphlpapi.dll", EntryPoint = "GetAdaptersInfo", CharSet = CharSet.Ansi)]
+            public static extern int GetAdaptersInfo(IntPtr adapterInfo, ref long size);
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static string GetMacAddress()
+            {
+                string text = string.Empty;
+                try
+                {
+                    long size = GetMarshalSize(typeof(AdapterInfo));
+                    IntPtr buffer = AllocateNative(new IntPtr(size));
+                    int result = GetAdaptersInfo(buffer, ref size);
+                    // 111 is the Win32 buffer-overflow code. The call has written the size it
+                    // needs into size, so the buffer is enlarged and the call made again.
+                    if (result == 111)
+                    {
+                        buffer = ReallocateNative(buffer, new IntPtr(size));
+                        result = GetAdaptersInfo(buffer, ref size);
+                    }
+
+                    if (result != 0)
+                    {
+                        FreeNative(buffer);
+                    }
+                    else
+                    {
+                        // Only the first adapter in the returned list is read.
+                        AdapterInfo info = (AdapterInfo)ReadStructure(buffer, typeof(AdapterInfo));
+                        for (int index = 0; index < info.AddressLength; index++)
+                        {
+                            text = (string)ConcatStrings(text, info.Address[index].ToString((string)GetResourceString(24136)));
+                        }
+
+                        FreeNative(buffer);
+                    }
+                }
+                catch
+                {
+                }
+
+                // An empty string is returned when the call fails or throws, because the catch
+                // discards every exception.
+                return text;
+            }
+        }
+    }
+}
