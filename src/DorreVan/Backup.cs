@@ -428,7 +428,6 @@ namespace DorreVan
         public Backup()
         {
             Startup.ComponentInitializer.ocx0f6Bz2SpB3();
-            InitializePage(this);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

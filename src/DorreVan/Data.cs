@@ -268,6 +268,23 @@ namespace DorreVan
         }
 
         /// <summary>
+        /// SQL 非SELECT指令（參數化）
+        /// </summary>
+        /// <param name="strEdit">查詢字串</param>
+        /// <param name="parameters">參數</param>
+        public void Edit(string strEdit, params SqlParameter[] parameters)
+        {
+            SqlConnection Conn = new SqlConnection(_connectionString);
+
+            SqlCommand myCommand = new SqlCommand(strEdit, Conn);
+            myCommand.Parameters.AddRange(parameters);
+
+            Conn.Open();
+            myCommand.ExecuteNonQuery();
+            Conn.Close();
+        }
+
+        /// <summary>
         /// 翻頁（預存程序）
         /// </summary>
         /// <param name="tableName"></param>

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -130,6 +131,21 @@ namespace DorreVan
             Thread thread = new Thread(job);
 
             thread.Start();
+        }
+
+        /// <summary>
+        /// 写入登录日志（在 log 开的线程上执行，没有 HttpContext）
+        /// </summary>
+        private static void WriteLoginLog(string strUser, string identityX, string userName, string department, string ip, string isSucess)
+        {
+            new Data().Edit("INSERT INTO LoginLog (strUser, identityX, UserName, department, ip, isSucess, Time) VALUES (@strUser, @identityX, @UserName, @department, @ip, @isSucess, @Time)",
+                new SqlParameter("@strUser", (object)strUser ?? DBNull.Value),
+                new SqlParameter("@identityX", (object)identityX ?? DBNull.Value),
+                new SqlParameter("@UserName", (object)userName ?? DBNull.Value),
+                new SqlParameter("@department", (object)department ?? DBNull.Value),
+                new SqlParameter("@ip", (object)ip ?? DBNull.Value),
+                new SqlParameter("@isSucess", isSucess),
+                new SqlParameter("@Time", DateTime.Now));
         }
 
         public string GetResponseString(string url, string encoding)

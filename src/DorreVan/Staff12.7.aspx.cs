@@ -309,6 +309,206 @@ namespace DorreVan
         {
             return ((TreeNode)node).Text;
         }
+
+        internal static bool IsTimeAvailable()
+        {
+            return TrialLicensing.LicenseState.Activated();
+        }
+
+        internal static DateTime GetProviderDate()
+        {
+            return TrialLicensing.LicenseState.LastCheck();
+        }
+
+        internal static object GetProviderValue()
+        {
+            return TrialLicensing.LicenseState.Settings();
+        }
+
+        internal static object GetSortedListByIndex(object list, int index)
+        {
+            return ((System.Collections.SortedList)list).GetByIndex(index);
+        }
+
+        internal static bool AreDatesDifferent(DateTime left, DateTime right)
+        {
+            return left != right;
+        }
+
+        internal static TimeSpan GetDateDifference(DateTime left, DateTime right)
+        {
+            return left - right;
+        }
+
+        internal static DateTime ParseDateTime(object text)
+        {
+            return DateTime.Parse((string)text);
+        }
+
+        internal static DateTime GetNow()
+        {
+            return DateTime.Now;
+        }
+
+        internal static object ReadCsvTable(object data, object path)
+        {
+            return ((Data)data).Csv2DataTable((string)path);
+        }
+
+        internal static object ReadExcelTable(object data, object path)
+        {
+            return ((Data)data).Excel2DataTable((string)path);
+        }
+
+        internal static object RunInquiry(object data, object sql)
+        {
+            return ((Data)data).Inquiry((string)sql);
+        }
+
+        internal static void EditData(object data, object sql)
+        {
+            ((Data)data).Edit((string)sql);
+        }
+
+        internal static object ConcatTwoStrings(object first, object second)
+        {
+            return (string)first + (string)second;
+        }
+
+        internal static object ConcatThreeStrings(object first, object second, object third)
+        {
+            return (string)first + (string)second + (string)third;
+        }
+
+        internal static object ConcatObjects(object first, object second)
+        {
+            return string.Concat(first, second);
+        }
+
+        internal static object ConcatObjectArray(object[] parts)
+        {
+            return string.Concat(parts);
+        }
+
+        internal static bool AreStringsEqual(object left, object right)
+        {
+            return (string)left == (string)right;
+        }
+
+        internal static object GetStateValue(object viewState, object key)
+        {
+            return ((StateBag)viewState)[(string)key];
+        }
+
+        internal static object GetDataRowItem(object row, int index)
+        {
+            return ((DataRow)row)[index];
+        }
+
+        internal static object GetDataRowViewValue(object rowView, object columnName)
+        {
+            return ((DataRowView)rowView)[(string)columnName];
+        }
+
+        internal static object GetDataViewEnumerator(object view)
+        {
+            return ((DataView)view).GetEnumerator();
+        }
+
+        internal static bool MoveEnumeratorNext(object enumerator)
+        {
+            return ((System.Collections.IEnumerator)enumerator).MoveNext();
+        }
+
+        internal static object GetEnumeratorCurrent(object enumerator)
+        {
+            return ((System.Collections.IEnumerator)enumerator).Current;
+        }
+
+        internal static void SetDataViewFilter(object view, object filter)
+        {
+            ((DataView)view).RowFilter = (string)filter;
+        }
+
+        internal static void DisposeObject(object disposable)
+        {
+            ((IDisposable)disposable).Dispose();
+        }
+
+        internal static int GetListCount(object list)
+        {
+            return ((System.Collections.Generic.List<string>)list).Count;
+        }
+
+        internal static int GetGridPageSize(object grid)
+        {
+            return ((GridView)grid).PageSize;
+        }
+
+        internal static void InvokeHelper(object parentId, object table)
+        {
+            EditFilteredRows(parentId, table);
+        }
+
+        internal static object GetTreeNodeParent(object node)
+        {
+            return ((TreeNode)node).Parent;
+        }
+
+        internal static object GetTreeNodeChildren(object node)
+        {
+            return ((TreeNode)node).ChildNodes;
+        }
+
+        internal static object GetTreeNodeAt(object nodes, int index)
+        {
+            return ((TreeNodeCollection)nodes)[index];
+        }
+
+        internal static object GetTreeNodeValue(object node)
+        {
+            return ((TreeNode)node).Value;
+        }
+
+        internal static void SetTreeNodeText(object node, object text)
+        {
+            ((TreeNode)node).Text = (string)text;
+        }
+
+        internal static void SetTreeNodeValue(object node, object value)
+        {
+            ((TreeNode)node).Value = (string)value;
+        }
+
+        internal static void AddTreeNode(object nodes, object node)
+        {
+            ((TreeNodeCollection)nodes).Add((TreeNode)node);
+        }
+
+        internal static void ClearTreeNodes(object nodes)
+        {
+            ((TreeNodeCollection)nodes).Clear();
+        }
+
+        internal static void ExpandAllTreeNodes(object treeView)
+        {
+            ((TreeView)treeView).ExpandAll();
+        }
+
+        internal static void SelectTreeNode(object node)
+        {
+            ((TreeNode)node).Select();
+        }
+
+        internal static void SetLinkClientClick(object link, object script)
+        {
+            ((LinkButton)link).OnClientClick = (string)script;
+        }
+
+        internal static void SetControlEnabled(object control, bool enabled)
+        {
+            ((WebControl)control).Enabled = enabled;
+        }
         #endregion
     }
 }

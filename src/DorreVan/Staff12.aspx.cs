@@ -193,7 +193,7 @@ namespace DorreVan
             text = text + (string)GetLocalizedText(5670) + QuoteSqlText(name);
             text = text + (string)GetLocalizedText(5670) + new Utils().Hmacsha1Encrypt(((TextBox)celltablecollection[8].FindControl((string)GetLocalizedText(13918))).Text);
             text = text + (string)GetLocalizedText(13950);
-            dbConn.EditData(text);
+            dbConn.Edit(text);
 
             int pageIndex = ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl((string)GetLocalizedText(3950))).SelectedIndex;
             GridViewStaff.EditIndex = -1;

@@ -36,7 +36,6 @@ namespace DorreVan
 		public Upld12()
 		{
 			Startup.ComponentInitializer.ocx0f6Bz2SpB3();
-			ktJRPoQl9C50cmHxFxY(this);
 		}
 
 		protected void Page_Load(object sender, EventArgs e)

@@ -268,6 +268,140 @@ namespace Licensing2
                         return true;
                 }
             }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private int UIYKMw8lbD()
+            {
+                return reader.Peek();
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private bool MviK9Od15v(int ch)
+            {
+                return Array.IndexOf(fieldSeparator, (char)ch) >= 0;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private int OvmKsgZoMK()
+            {
+                int ch = reader.Read();
+                if (ch == 10)
+                {
+                    lineNumber++;
+                    columnNumber = 1;
+                }
+                else
+                {
+                    columnNumber++;
+                }
+                return ch;
+            }
+            /// <summary>
+            /// Reads the rest of the line, line feed included, as the comment text.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private void SpRKEBkQgO()
+            {
+                isQuoted = true;
+                int ch = OvmKsgZoMK();
+                while (ch != -1 && ch != 10)
+                {
+                    if (ch != 13)
+                    {
+                        quotedBuffer.Append((char)ch);
+                    }
+                    ch = OvmKsgZoMK();
+                }
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private void PQEK4DPHa4()
+            {
+                while (UIYKMw8lbD() == 9 || UIYKMw8lbD() == 13 || UIYKMw8lbD() == 32)
+                {
+                    OvmKsgZoMK();
+                }
+            }
+            /// <summary>
+            /// Reads a "[name]" header into Name, then a comment after it, up to the end of the line.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private void nReKSgcnMi()
+            {
+                tokenKind = EntryKind.EndOfRecord;
+                OvmKsgZoMK();
+                while (UIYKMw8lbD() != -1 && UIYKMw8lbD() != 10 && UIYKMw8lbD() != ']')
+                {
+                    fieldBuffer.Append((char)OvmKsgZoMK());
+                }
+                if (UIYKMw8lbD() == ']')
+                {
+                    OvmKsgZoMK();
+                }
+                ReadLineEnd();
+            }
+            /// <summary>
+            /// Reads "name = value" into Name and GetLineText, both trimmed, then a comment after it,
+            /// up to the end of the line.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private void yurK2ERvPP()
+            {
+                tokenKind = EntryKind.EndOfLine;
+                while (UIYKMw8lbD() != -1 && UIYKMw8lbD() != 10 && !MviK9Od15v(UIYKMw8lbD())
+                    && Array.IndexOf(keyValueSeparators, (char)UIYKMw8lbD()) < 0)
+                {
+                    fieldBuffer.Append((char)OvmKsgZoMK());
+                }
+                if (Array.IndexOf(keyValueSeparators, (char)UIYKMw8lbD()) >= 0)
+                {
+                    OvmKsgZoMK();
+                    while (UIYKMw8lbD() != -1 && UIYKMw8lbD() != 10 && !MviK9Od15v(UIYKMw8lbD()))
+                    {
+                        lineBuffer.Append((char)OvmKsgZoMK());
+                    }
+                }
+                string name = fieldBuffer.ToString().Trim();
+                string value = lineBuffer.ToString().Trim();
+                fieldBuffer.Remove(0, fieldBuffer.Length).Append(name);
+                lineBuffer.Remove(0, lineBuffer.Length).Append(value);
+                ReadLineEnd();
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private void ReadLineEnd()
+            {
+                PQEK4DPHa4();
+                if (MviK9Od15v(UIYKMw8lbD()))
+                {
+                    OvmKsgZoMK();
+                    SpRKEBkQgO();
+                    return;
+                }
+                int ch = OvmKsgZoMK();
+                while (ch != -1 && ch != 10)
+                {
+                    ch = OvmKsgZoMK();
+                }
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object BFohENFawupDhlJ7DLc(int id)
+            {
+                return ResourceStrings.StringTable.GetString(id);
+            }
+        }
+        internal enum EntryKind
+        {
+            Value,
+            Comment,
+            EndOfRecord,
+            EndOfLine,
+            // A stored key is the Value line that WriteTo writes, and an Empty entry (a comment or
+            // a blank line) is the Comment line it writes.
+            Key = Value,
+            Empty = Comment
+        }
+        internal enum ParseState
+        {
+            Initial,
+            Reading,
+            EndOfFile,
+            Closed
         }
     }
 }

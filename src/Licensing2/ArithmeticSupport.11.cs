@@ -9,6 +9,54 @@ namespace Licensing2
     {
         internal sealed partial class ConfigWriter
         {
+            private string name;
+            private string comment;
+            private object entries;
+            private int suffixCounter;
+            /// <summary>
+            /// Never assigned, so AssignSettingValue gives an existing entry a null suffix.
+            /// </summary>
+            private object lastValue;
+
+            public ConfigWriter(string name)
+            {
+                this.name = name;
+                entries = new ObjectDictionary();
+            }
+
+            public string Name
+            {
+                get { return name; }
+            }
+
+            public string Comment
+            {
+                get { return comment; }
+                set { comment = value; }
+            }
+
+            /// <summary>
+            /// Counts every stored entry, comments and blank lines included.
+            /// </summary>
+            public int ItemCount
+            {
+                get { return ((ObjectDictionary)entries).Count; }
+            }
+
+            /// <summary>
+            /// The text stored under the key, or null when the key is missing.
+            /// </summary>
+            public string GetValue(string key)
+            {
+                SectionEntry entry = (SectionEntry)((ObjectDictionary)entries)[key];
+                return entry == null ? null : entry.GetText();
+            }
+
+            public void Add(string key, string value, string comment)
+            {
+                SetSettingValue(key, value, comment);
+            }
+
             /// <summary>
             /// Gets the <see cref="SectionEntry"/> at the specified index.
             /// </summary>
@@ -124,7 +172,7 @@ namespace Licensing2
             }
         }
 
-        class SectionList : ICollection, IEnumerable
+        internal class SectionList : ICollection, IEnumerable
         {
             private ObjectDictionary sections;
 

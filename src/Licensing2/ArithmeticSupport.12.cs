@@ -21,13 +21,13 @@ namespace Licensing2
                 commentChar = '=';
                 footer = GetString(1356);
                 buffer = new StringBuilder();
-                m2slswosSd = e;
+                writer = e;
                 // Only a StreamWriter exposes a base stream. Keeping it lets Dispose close that
                 // stream as well; any other TextWriter leaves baseStream null.
                 StreamWriter o = (Object)e as StreamWriter;
                 if (o != null)
                 {
-                    baseStream = GetBaseStream(o);
+                    baseStream = (Stream)GetBaseStream(o);
                 }
             }
             /// <summary>
@@ -37,18 +37,18 @@ namespace Licensing2
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void Close3()
             {
-                CloseWriter(m2slswosSd);
+                CloseWriter(writer);
                 encoding = TextEncodingInfo.Closed;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void Flush2()
             {
-                FlushWriter(m2slswosSd);
+                FlushWriter(writer);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override String ToString()
             {
-                return m2slswosSd.ToString();
+                return writer.ToString();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void WriteSection(String e)
@@ -130,7 +130,7 @@ namespace Licensing2
                 {
                     return;
                 }
-                CloseWriter(m2slswosSd);
+                CloseWriter(writer);
                 if (baseStream != null)
                 {
                     CloseStream(baseStream);
@@ -146,10 +146,10 @@ namespace Licensing2
             private String QuoteValue(String e)
             {
                 String o;
-                // With xatliMl0eM set, the value is wrapped in double quotes and quotes inside it
+                // With leaveOpen set, the value is wrapped in double quotes and quotes inside it
                 // are left as they are. A null value becomes two quotes when quoting is on, but
                 // reaches StripLineBreaks as null when it is off.
-                if (xatliMl0eM)
+                if (leaveOpen)
                 {
                     o = StripLineBreaks((String)ConcatObjects('"', e, '"'));
                 }
@@ -203,7 +203,7 @@ namespace Licensing2
             private void EmitLine(String e)
             {
                 // buffer is created empty in the constructor and is put in front of every line.
-                WriteText(m2slswosSd, ConcatPair(buffer.ToString(), e));
+                WriteText(writer, ConcatPair(buffer.ToString(), e));
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private void WriteLine(String e)
@@ -328,6 +328,13 @@ namespace Licensing2
             {
                 StaticInitializer.StaticInitializer.kLjw4iIsCLsZtxc4lksN0j();
             }
+        }
+        internal enum TextEncodingInfo
+        {
+            Start,
+            Header,
+            Section,
+            Closed
         }
     }
 }

@@ -138,9 +138,8 @@ namespace Licensing2
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public ObjectDictionary()
             {
-                // The startup hook runs before either store exists. The instance is registered
-                // only after both the hashtable and the list are created.
-                InvokeStartupHook(); dictionary = new System.Collections.Hashtable(); entries = new System.Collections.ArrayList(); RegisterInstance(this);
+                // The startup hook runs before either store exists.
+                InvokeStartupHook(); dictionary = new System.Collections.Hashtable(); entries = new System.Collections.ArrayList();
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -281,7 +280,6 @@ namespace Licensing2
                 // Starting at -1 means Current is invalid until the first MoveNext. With three
                 // items, MoveNext returns true for positions 0, 1 and 2, then false at 3.
                 position = -1;
-                RegisterInstance(this);
                 list = e;
             }
 

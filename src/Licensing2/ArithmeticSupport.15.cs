@@ -14,7 +14,7 @@ namespace Licensing2
             /// load. The entry lookup, the LogMessage call and the decode at 222 are unguarded, so
             /// a failure there leaves the method.
             /// </summary>
-            public void LoadLicense2(CipherStream e)
+            public void LoadLicense(CipherStream e)
             {
                 ConfigWriter o = (ConfigWriter)LookupEntry(GetEntries(e), ResolveConstant(35126));
 
@@ -24,7 +24,7 @@ namespace Licensing2
                     // non-empty. When it is missing or empty, the previous value is kept, and only
                     // a parse failure forces false.
                     if (ResolveValue(o, ResolveConstant(33124)) != null
-                            && GetLength(ResolveValue(o, ResolveConstant(33124))) > 0)
+                            && R8SrurlMZC25mgy3Hlv(ResolveValue(o, ResolveConstant(33124))) > 0)
                     {
                         Dirty = ParseBool(ResolveValue(o, ResolveConstant(33124)));
                     }
@@ -159,18 +159,18 @@ namespace Licensing2
                 {
                     if (ResolveValue(o, ResolveConstant(34282)) != null)
                     {
-                        Entry = (LicenseConstants.TrialLimit)ParseEnum(
-                                typeof(LicenseConstants.TrialLimit),
+                        Entry = (Licensing.TrialLimit)ParseEnum(
+                                typeof(Licensing.TrialLimit),
                                 ResolveValue(o, ResolveConstant(34282)));
                     }
                     else
                     {
-                        Entry = LicenseConstants.TrialLimit.Trial_Days;
+                        Entry = Licensing.TrialLimit.Trial_Days;
                     }
                 }
                 catch
                 {
-                    Entry = LicenseConstants.TrialLimit.Trial_Days;
+                    Entry = Licensing.TrialLimit.Trial_Days;
                 }
 
                 try
@@ -226,13 +226,13 @@ namespace Licensing2
                 // false, the stored Base64 is decoded.
                 if (IsSelectable)
                 {
-                    JEONkTbed9 = new KeyMaterial().Generate();
+                    Data = new KeyMaterial().Generate();
                 }
                 else
                 {
                     // This decode is outside any try, so a missing or malformed value ends the
                     // load here and every setting below keeps its old value.
-                    JEONkTbed9 = DecodeBase64(ResolveValue(o, ResolveConstant(35162)));
+                    Data = DecodeBase64(ResolveValue(o, ResolveConstant(35162)));
                 }
 
                 try
@@ -305,17 +305,17 @@ namespace Licensing2
                         // Each byte is written as a three-character chunk, so 12 characters give 4
                         // bytes. Leftover characters beyond a multiple of three are ignored, so 13
                         // characters also give 4 bytes.
-                        byte[] bytes = new byte[GetLength(data) / 3];
+                        byte[] bytes = new byte[R8SrurlMZC25mgy3Hlv(data) / 3];
                         for (int i = 0; i < bytes.Length; i++)
                         {
                             string chunk = (string)SubstringRange(data, i * 3, 3);
                             bytes[i] = ParseByte(chunk);
                         }
                         MemoryStream stream = new MemoryStream();
-                        WriteBytes(stream, bytes, 0, bytes.Length);
+                        pyeoTIlCkeaitQMBWUp(stream, bytes, 0, bytes.Length);
                         // The stream is rewound after writing so the cipher reader starts at the
                         // first byte.
-                        SetPosition(stream, 0L);
+                        CVGX4RlxPIgccL7D0r5(stream, 0L);
                         Buffer = new CipherStream((Stream)stream);
                     }
                 }
@@ -356,17 +356,17 @@ namespace Licensing2
             public void DecodePayload(byte[] e)
             {
                 MemoryStream o = new MemoryStream();
-                WriteBytes(o, e, 0, e.Length);
+                pyeoTIlCkeaitQMBWUp(o, e, 0, e.Length);
                 ArithmeticSupport t = new ArithmeticSupport();
-                byte[] data = (byte[])DecompressStream(t, o, true);
+                byte[] data = (byte[])OWeVKIlrmZImWEpA0w9(t, o, true);
                 // Capacity is sized to the decompressed length so the write needs no growth.
                 MemoryStream stream = new MemoryStream(data.Length);
-                SetPosition(stream, 0L);
-                WriteBytes(stream, data, 0, data.Length);
+                CVGX4RlxPIgccL7D0r5(stream, 0L);
+                pyeoTIlCkeaitQMBWUp(stream, data, 0, data.Length);
                 // Rewound after the write so reading begins at the start of the data.
-                SetPosition(stream, 0L);
+                CVGX4RlxPIgccL7D0r5(stream, 0L);
                 CipherStream cipher = new CipherStream((Stream)stream);
-                CloseStream(stream);
+                mWsNb9l6GPj2dqa3djW(stream);
                 LoadLicense(cipher);
             }
         }

@@ -121,12 +121,12 @@ namespace Licensing2
                     CVGX4RlxPIgccL7D0r5(output, 0L);
                     CipherStream reader = new CipherStream((Stream)output);
                     mWsNb9l6GPj2dqa3djW(output);
-                    ConfigWriter section = (ConfigWriter)fhvXColeJeRDyJwayeh(lfqlkLlidVK79frnlPO(reader), ResolveConstant(35250));
-                    byte[] payload = (byte[])OWFWoXlXY6Q7wEYQn3V(N0tCaylAVKaWEmOWtqX(section, ResolveConstant(35298)));
-                    byte[] signature = (byte[])OWFWoXlXY6Q7wEYQn3V(N0tCaylAVKaWEmOWtqX(section, ResolveConstant(35328)));
+                    ConfigWriter section = (ConfigWriter)LookupEntry(GetEntries(reader), ResolveConstant(35250));
+                    byte[] payload = (byte[])DecodeBase64(ResolveValue(section, ResolveConstant(35298)));
+                    byte[] signature = (byte[])DecodeBase64(ResolveValue(section, ResolveConstant(35328)));
                     // On a good signature the inner payload is decoded again through the unsigned
                     // branch, so it must itself be encoded data, not plain content.
-                    if (cZggJPlHAG8Sy4o9jcF(UnwrapSecret(context.Handle), payload, signature))
+                    if (KeyMaterial.TryVerify(UnwrapSecret(context.Handle), payload, signature))
                     {
                         DecryptIntoContext(payload, false, context);
                     }
@@ -274,6 +274,125 @@ namespace Licensing2
             }
 
             /// <summary>
+            /// The six location fields start empty, so the path rewrites skip them; the key
+            /// material is there for LoadLicense to parse into.
+            /// </summary>
+            public ConfigContext()
+            {
+                Properties = new Hashtable();
+                Footer = "";
+                ContentKey = "";
+                Name2 = "";
+                Description = "";
+                Caption = "";
+                Prefix = "";
+                Handle = new KeyMaterial();
+                CreatedOn = GetCurrentTime();
+            }
+
+            /// <summary>
+            /// Loads data that came unsigned or passed its signature check, and marks the context as
+            /// loaded; a failed check never gets here.
+            /// </summary>
+            public void VF4yJwGxut(CipherStream e)
+            {
+                LoadLicense(e);
+                IsLoaded = true;
+            }
+
+            /// <summary>
+            /// The settings as LoadLicense reads them back: one section, each value under the key it
+            /// is read from and in the text form it is parsed from. The one caller passes false for
+            /// both flags, and nothing written here depends on them.
+            /// </summary>
+            public CipherStream BuildReport(bool first, bool second)
+            {
+                CipherStream report = new CipherStream();
+                ConfigWriter o = new ConfigWriter((string)ResolveConstant(35126));
+                SetEntry(o, ResolveConstant(33124), Dirty.ToString(), null);
+                SetEntry(o, ResolveConstant(33166), JoinStrings(new string[] { CreatedOn.Year.ToString().PadLeft(4, '0'),
+                        CreatedOn.Month.ToString().PadLeft(2, '0'), CreatedOn.Day.ToString().PadLeft(2, '0') }), null);
+                SetEntry(o, ResolveConstant(31956), ReadSecretValue(Handle), null);
+                SetEntry(o, ResolveConstant(34178), Trace.ToString(), null);
+                SetEntry(o, ResolveConstant(32968), CacheEnabled.ToString(), null);
+                SetEntry(o, ResolveConstant(33006), IsRequired.ToString(), null);
+                SetEntry(o, ResolveConstant(33044), IsMultiline.ToString(), null);
+                SetEntry(o, ResolveConstant(33086), IsWrapped.ToString(), null);
+                SetEntry(o, ResolveConstant(34228), Hidden.ToString(), null);
+                SetEntry(o, ResolveConstant(34282), Entry.ToString(), null);
+                SetEntry(o, ResolveConstant(34332), Version.ToString(), null);
+                SetEntry(o, ResolveConstant(33964), Compressed.ToString(), null);
+                SetEntry(o, ResolveConstant(34026), IsSelectable.ToString(), null);
+                // Written whenever there is key data; the load reads it back only when
+                // IsSelectable is false.
+                if (Data != null)
+                {
+                    SetEntry(o, ResolveConstant(35162), KeyMaterial.EncodeBase64(Data), null);
+                }
+                SetEntry(o, ResolveConstant(34098), Secure.ToString(), null);
+                SetEntry(o, ResolveConstant(33654), Margin.ToString(), null);
+                SetEntry(o, ResolveConstant(33702), Padding.ToString(), null);
+                SetEntry(o, ResolveConstant(35082), Label, null);
+                if (Buffer != null)
+                {
+                    // Three decimal digits per byte of the embedded document.
+                    MemoryStream stream = new MemoryStream();
+                    ((CipherStream)Buffer).WriteTo(new StreamWriter(stream));
+                    string data = "";
+                    foreach (byte b in stream.ToArray())
+                    {
+                        data = (string)ConcatStrings(data, b.ToString().PadLeft(3, '0'));
+                    }
+                    SetEntry(o, ResolveConstant(35210), data, null);
+                }
+                // Key, value, key, value, each escaped the reverse way of the load.
+                string text = "";
+                IDictionaryEnumerator entries = (IDictionaryEnumerator)GetTableEnumerator(Properties);
+                while (entries.MoveNext())
+                {
+                    text = (string)JoinStrings(new string[] { text, text.Length > 0 ? "|" : "",
+                            (string)ReplaceText(ReplaceText(GetEntryKey(entries), ResolveConstant(25600), ResolveConstant(32142)),
+                                ResolveConstant(32120), ResolveConstant(32126)),
+                            "|",
+                            (string)ReplaceText(ReplaceText(GetEntryValue(entries), ResolveConstant(25600), ResolveConstant(32142)),
+                                ResolveConstant(32120), ResolveConstant(32126)) });
+                }
+                SetEntry(o, ResolveConstant(32164), text, null);
+                report.Add(o);
+                return report;
+            }
+
+            public byte[] SaveToBytes()
+            {
+                MemoryStream stream = new MemoryStream();
+                BuildReport(false, false).WriteTo(new StreamWriter(stream));
+                // WriteTo closes the stream; ToArray still reads a closed MemoryStream.
+                return new ArithmeticSupport().EncryptStream(stream, true);
+            }
+
+            public void SaveReport(CipherStream report, string path)
+            {
+                report.SaveToFile(path);
+            }
+
+            /// <summary>
+            /// The path as seen from the folder of filePath.
+            /// </summary>
+            internal static string GetRelativePath(string filePath, string path)
+            {
+                Uri relative = new Uri(Path.GetFullPath(filePath)).MakeRelativeUri(new Uri(Path.GetFullPath(path)));
+                return Uri.UnescapeDataString(relative.ToString()).Replace('/', Path.DirectorySeparatorChar);
+            }
+
+            /// <summary>
+            /// The full path of a location stored relative to the folder of filePath.
+            /// </summary>
+            internal static string ResolvePath(string filePath, string path)
+            {
+                return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(filePath)), path));
+            }
+
+            /// <summary>
             /// Looks up a stored string by numeric id.
             /// </summary>
             internal static object ResolveConstant(int id)
@@ -315,7 +434,7 @@ namespace Licensing2
 
             internal static void SetEntry(object writer, object section, object key, object value)
             {
-                ((ConfigWriter)writer).PtXlAIgHfr((string)section, (string)key, (string)value);
+                ((ConfigWriter)writer).SetSettingValue((string)section, (string)key, (string)value);
             }
 
             internal static object ExtractSecret(object keyMaterial)
@@ -363,6 +482,109 @@ namespace Licensing2
             internal static object JoinStrings(object parts)
             {
                 return string.Concat((string[])parts);
+            }
+
+            internal static void LogMessage(object keyMaterial, object text)
+            {
+                ((KeyMaterial)keyMaterial).ParseLicense((string)text);
+            }
+
+            internal static object GetEntries(object cipher)
+            {
+                return ((CipherStream)cipher).GetSections();
+            }
+
+            internal static object LookupEntry(object sections, object name)
+            {
+                return ((SectionList)sections)[(string)name];
+            }
+
+            internal static object ResolveValue(object section, object key)
+            {
+                return ((ConfigWriter)section).GetValue((string)key);
+            }
+
+            internal static object DecodeBase64(object text)
+            {
+                return Convert.FromBase64String((string)text);
+            }
+
+            internal static bool ParseBool(object text)
+            {
+                return bool.Parse((string)text);
+            }
+
+            internal static int ParseInt(object text)
+            {
+                return int.Parse((string)text);
+            }
+
+            internal static object ParseEnum(Type type, object text)
+            {
+                return Enum.Parse(type, (string)text);
+            }
+
+            internal static object SubstringRange(object text, int start, int length)
+            {
+                return ((string)text).Substring(start, length);
+            }
+
+            internal static byte ParseByte(object text)
+            {
+                return Convert.ToByte((string)text);
+            }
+
+            internal static void ClearTable(object table)
+            {
+                ((Hashtable)table).Clear();
+            }
+
+            internal static object SplitText(object text, object separators)
+            {
+                return ((string)text).Split((char[])separators);
+            }
+
+            internal static void AddToTable(object table, object key, object value)
+            {
+                ((Hashtable)table).Add(key, value);
+            }
+
+            internal static int R8SrurlMZC25mgy3Hlv(object text)
+            {
+                return ((string)text).Length;
+            }
+
+            internal static void CVGX4RlxPIgccL7D0r5(object stream, long position)
+            {
+                ((Stream)stream).Position = position;
+            }
+
+            internal static void pyeoTIlCkeaitQMBWUp(object stream, object buffer, int offset, int count)
+            {
+                ((Stream)stream).Write((byte[])buffer, offset, count);
+            }
+
+            internal static long LayOgPl9NSkQ00Mi9Tn(object stream)
+            {
+                return ((Stream)stream).Length;
+            }
+
+            internal static int miJOSYlsOryOaPe5RSl(object stream, object buffer, int offset, int count)
+            {
+                return ((Stream)stream).Read((byte[])buffer, offset, count);
+            }
+
+            internal static void mWsNb9l6GPj2dqa3djW(object stream)
+            {
+                ((Stream)stream).Close();
+            }
+
+            /// <summary>
+            /// Decrypts the buffered input with the secondary key pair.
+            /// </summary>
+            internal static object OWeVKIlrmZImWEpA0w9(object support, object stream, bool useSecondary)
+            {
+                return ((ArithmeticSupport)support).DecryptStream((MemoryStream)stream, useSecondary);
             }
         }
     }

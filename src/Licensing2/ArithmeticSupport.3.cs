@@ -19,8 +19,8 @@ namespace Licensing2
         {
             // format and separator shape every segment. Changing either changes the whole string,
             // including the fillers and the checksum.
-            string format = (string)DecryptString(24136);
-            string separator = (string)DecryptString(24130);
+            string format = (string)DecodeString(24136);
+            string separator = (string)DecodeString(24130);
             string result = "";
             byte[] digest;
 
@@ -32,7 +32,7 @@ namespace Licensing2
             // least 16 bytes.
             if (includeFirst)
             {
-                digest = (byte[])ComputeDigest(EncodeText(GetDigestEncoding(), ReadFirstIdentifier()));
+                digest = (byte[])ComputeDigest(EncodeText(GetTextEncoding(), QueryCachedDeviceId()));
                 result = result + digest[3].ToString(format);
                 result = string.Concat(result, digest[11].ToString(format), separator);
             }
@@ -40,12 +40,12 @@ namespace Licensing2
             {
                 // With the first identifier omitted, the result starts from a fixed string instead
                 // of a hashed segment, and no separator is appended here.
-                result = (string)DecryptString(24144);
+                result = (string)DecodeString(24144);
             }
 
             if (includeSecond)
             {
-                digest = (byte[])ComputeDigest(EncodeText(GetDigestEncoding(), ReadSecondIdentifier()));
+                digest = (byte[])ComputeDigest(EncodeText(GetTextEncoding(), LoadCachedNetworkValue()));
                 result = result + digest[3].ToString(format);
                 result = string.Concat(result, digest[11].ToString(format), separator);
             }
@@ -53,33 +53,33 @@ namespace Licensing2
             {
                 // Each filler slot picks a different byte pair (15/7, 2/14, 1/9), so two omitted
                 // slots do not repeat the same bytes.
-                digest = (byte[])ComputeDigest(EncodeText(GetDigestEncoding(), result));
+                digest = (byte[])ComputeDigest(EncodeText(GetTextEncoding(), result));
                 result = result + digest[15].ToString(format);
                 result = string.Concat(result, digest[7].ToString(format), separator);
             }
 
             if (includeThird)
             {
-                digest = (byte[])ComputeDigest(EncodeText(GetDigestEncoding(), ReadThirdIdentifier()));
+                digest = (byte[])ComputeDigest(EncodeText(GetTextEncoding(), LoadCachedVolumeSerial()));
                 result = result + digest[3].ToString(format);
                 result = string.Concat(result, digest[11].ToString(format), separator);
             }
             else
             {
-                digest = (byte[])ComputeDigest(EncodeText(GetDigestEncoding(), result));
+                digest = (byte[])ComputeDigest(EncodeText(GetTextEncoding(), result));
                 result = result + digest[2].ToString(format);
                 result = string.Concat(result, digest[14].ToString(format), separator);
             }
 
             if (includeFourth)
             {
-                digest = (byte[])ComputeDigest(EncodeText(GetDigestEncoding(), ReadFourthIdentifier()));
+                digest = (byte[])ComputeDigest(EncodeText(GetTextEncoding(), LoadCachedBoardSerial()));
                 result = result + digest[3].ToString(format);
                 result = string.Concat(result, digest[11].ToString(format), separator);
             }
             else
             {
-                digest = (byte[])ComputeDigest(EncodeText(GetDigestEncoding(), result));
+                digest = (byte[])ComputeDigest(EncodeText(GetTextEncoding(), result));
                 result = result + digest[1].ToString(format);
                 result = string.Concat(result, digest[9].ToString(format), separator);
             }
@@ -87,10 +87,41 @@ namespace Licensing2
             // The checksum covers every segment and separator and has no trailing separator. If
             // format gives two characters per byte and separator is one character, all four
             // identifiers give 4 × 5 + 4 = 24 characters.
-            digest = (byte[])ComputeDigest(EncodeText(GetDigestEncoding(), result));
+            digest = (byte[])ComputeDigest(EncodeText(GetTextEncoding(), result));
             result = result + digest[1].ToString(format);
             result = result + digest[9].ToString(format);
             return result;
+        }
+
+        /// <summary>
+        /// With load set, reads the four identifiers up front so their caches are filled before
+        /// the string is built.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void PrepareIdentifiers(bool load)
+        {
+            if (load)
+            {
+                QueryCachedDeviceId();
+                LoadCachedNetworkValue();
+                LoadCachedVolumeSerial();
+                LoadCachedBoardSerial();
+            }
+        }
+
+        /// <summary>
+        /// MD5 of the bytes: 16 bytes, enough for the indexes up to 15 used above.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static object ComputeDigest(object bytes)
+        {
+            return System.Security.Cryptography.MD5.Create().ComputeHash((byte[])bytes);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static object EncodeText(object encoding, object text)
+        {
+            return ((System.Text.Encoding)encoding).GetBytes((string)text);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -107,7 +138,7 @@ namespace Licensing2
             try
             {
                 string value = string.Empty;
-                ManagementClass managementClass = new ManagementClass((string)DecryptString(24158));
+                ManagementClass managementClass = new ManagementClass((string)DecodeString(24158));
                 ManagementObjectCollection instances = managementClass.GetInstances();
                 // The first entry that has the path property and survives every filter wins.
                 // Entries without that property are skipped.
@@ -118,7 +149,7 @@ namespace Licensing2
                         if (value == string.Empty)
                         {
                             PropertyDataCollection properties = item.Properties;
-                            string pathName = (string)DecryptString(24192);
+                            string pathName = (string)DecodeString(24192);
                             if (properties[pathName] == null || properties[pathName].Value == null)
                             {
                                 continue;
@@ -127,26 +158,26 @@ namespace Licensing2
                             // Any filter rejects the entry by clearing value. The rejections are:
                             // the path contains a marker, the normalized description contains a
                             // marker, or the kind equals either of two values.
-                            if (value.Length > 0 && value.IndexOf((string)DecryptString(24218)) >= 0)
+                            if (value.Length > 0 && value.IndexOf((string)DecodeString(24218)) >= 0)
                             {
                                 value = "";
                             }
 
-                            string descriptionName = (string)DecryptString(24236);
+                            string descriptionName = (string)DecodeString(24236);
                             if (properties[descriptionName] != null && properties[descriptionName].Value != null
-                                && NormalizeText(properties[descriptionName].Value.ToString()).IndexOf((string)DecryptString(24258)) >= 0)
+                                && NormalizeValue(properties[descriptionName].Value.ToString()).IndexOf((string)DecodeString(24258)) >= 0)
                             {
                                 value = "";
                             }
 
-                            string kindName = (string)DecryptString(24280);
+                            string kindName = (string)DecodeString(24280);
                             if (properties[kindName] != null && properties[kindName].Value != null)
                             {
-                                if (properties[kindName].Value.ToString() == (string)DecryptString(24310))
+                                if (properties[kindName].Value.ToString() == (string)DecodeString(24310))
                                 {
                                     value = "";
                                 }
-                                if (properties[kindName].Value.ToString() == (string)DecryptString(24320))
+                                if (properties[kindName].Value.ToString() == (string)DecodeString(24320))
                                 {
                                     value = "";
                                 }
@@ -203,7 +234,7 @@ namespace Licensing2
             try
             {
                 string value = string.Empty;
-                ManagementClass managementClass = new ManagementClass((string)DecryptString(24158));
+                ManagementClass managementClass = new ManagementClass((string)DecodeString(24158));
                 ManagementObjectCollection instances = managementClass.GetInstances();
                 foreach (ManagementObject item in instances)
                 {
@@ -212,25 +243,25 @@ namespace Licensing2
                         if (value == string.Empty)
                         {
                             PropertyDataCollection properties = item.Properties;
-                            string pathName = (string)DecryptString(24192);
+                            string pathName = (string)DecodeString(24192);
                             if (properties[pathName] == null || properties[pathName].Value == null)
                             {
                                 continue;
                             }
                             value = properties[pathName].Value.ToString();
-                            if (value.Length > 0 && value.IndexOf((string)DecryptString(24218)) >= 0)
+                            if (value.Length > 0 && value.IndexOf((string)DecodeString(24218)) >= 0)
                             {
                                 value = "";
                             }
 
-                            string kindName = (string)DecryptString(24280);
+                            string kindName = (string)DecodeString(24280);
                             if (properties[kindName] != null && properties[kindName].Value != null)
                             {
-                                if (properties[kindName].Value.ToString() == (string)DecryptString(24310))
+                                if (properties[kindName].Value.ToString() == (string)DecodeString(24310))
                                 {
                                     value = "";
                                 }
-                                if (properties[kindName].Value.ToString() == (string)DecryptString(24320))
+                                if (properties[kindName].Value.ToString() == (string)DecodeString(24320))
                                 {
                                     value = "";
                                 }

@@ -17,11 +17,11 @@ namespace Licensing2
                 {
                     // The stored ID wins, and WMI is queried only when it is empty. A null result
                     // throws on Length and leaves cachedValue9 unassigned.
-                    string text = (string)ReadStoredDeviceId();
+                    string text = (string)DiskSerialReader.ReadSerialNumber();
                     if (text.Length == 0)
                     {
                         text = string.Empty;
-                        ManagementClass managementClass = new ManagementClass((string)GetString(24632));
+                        ManagementClass managementClass = new ManagementClass((string)DecodeString(24632));
                         ManagementObjectCollection managementObjectCollection = managementClass.GetInstances();
                         // Only the first qualifying instance is used. Once text is non-empty, the
                         // remaining instances are skipped.
@@ -37,16 +37,16 @@ namespace Licensing2
                             {
                                 // Both values are null-checked before use, because unboxing a null
                                 // to bool or calling ToString on null would throw.
-                                if (managementObject[(string)GetString(24702)] != null
-                                    && (bool)managementObject[(string)GetString(24702)]
-                                    && managementObject[(string)GetString(24724)] != null
-                                    && managementObject[(string)GetString(24724)].ToString().Length > 0)
+                                if (managementObject[(string)DecodeString(24702)] != null
+                                    && (bool)managementObject[(string)DecodeString(24702)]
+                                    && managementObject[(string)DecodeString(24724)] != null
+                                    && managementObject[(string)DecodeString(24724)].ToString().Length > 0)
                                 {
-                                    text = (string)NormalizeValue(managementObject[(string)GetString(24724)].ToString());
+                                    text = (string)NormalizeValue(managementObject[(string)DecodeString(24724)].ToString());
                                     // The value is normalized first and the substring is removed
                                     // afterwards. Swapping these two steps could give a different
                                     // ID.
-                                    text = text.Replace((string)GetString(24748), "");
+                                    text = text.Replace((string)DecodeString(24748), "");
                                 }
                             }
                             catch
@@ -68,6 +68,15 @@ namespace Licensing2
             return (string)cachedValue9;
         }
 
+        /// <summary>
+        /// Trims white space from both ends of the text.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static string NormalizeValue(object text)
+        {
+            return ((string)text).Trim();
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string ReadCachedMachineKey()
         {
@@ -77,7 +86,7 @@ namespace Licensing2
                 {
                     // string.Concat treats a null identifier as empty, so the separator is always
                     // present. For example, "A1" and "B2" give "A1", the separator, then "B2".
-                    cachedValue10 = string.Concat(GetFirstIdentifier(), GetString(24130), GetSecondIdentifier());
+                    cachedValue10 = string.Concat(QueryCachedDeviceId(), DecodeString(24130), LoadCachedNetworkValue());
                 }
                 catch
                 {
@@ -101,11 +110,11 @@ namespace Licensing2
                     // The order is first, separator, second, separator, third. Reordering the
                     // parts yields a different fingerprint for the same machine.
                     string[] e = new string[5];
-                    e[0] = (string)GetFirstIdentifier();
-                    e[1] = (string)GetString(24130);
-                    e[2] = (string)GetSecondIdentifier();
-                    e[3] = (string)GetString(24130);
-                    e[4] = (string)GetThirdIdentifier();
+                    e[0] = (string)QueryCachedDeviceId();
+                    e[1] = (string)DecodeString(24130);
+                    e[2] = (string)LoadCachedNetworkValue();
+                    e[3] = (string)DecodeString(24130);
+                    e[4] = (string)LoadCachedVolumeSerial();
                     cachedValue11 = string.Concat(e);
                 }
                 catch
@@ -127,9 +136,9 @@ namespace Licensing2
         {
             if (!cachedReady12)
             {
-                // There is no try block here. If ReadNetworkValue throws, the ready flag stays
+                // There is no try block here. If ReadMacAddress throws, the ready flag stays
                 // false and the next call reads again.
-                cachedValue12 = ReadNetworkValue();
+                cachedValue12 = ReadMacAddress();
                 cachedReady12 = true;
             }
             return (string)cachedValue12;
@@ -143,17 +152,17 @@ namespace Licensing2
             try
             {
                 string text = string.Empty;
-                ManagementClass managementClass = new ManagementClass((string)GetString(23988));
+                ManagementClass managementClass = new ManagementClass((string)DecodeString(23988));
                 ManagementObjectCollection managementObjectCollection = managementClass.GetInstances();
                 foreach (ManagementObject managementObject in managementObjectCollection)
                 {
                     try
                     {
-                        if (managementObject.Properties[(string)GetString(24754)] != null
-                            && managementObject.Properties[(string)GetString(24754)].Value != null
+                        if (managementObject.Properties[(string)DecodeString(24754)] != null
+                            && managementObject.Properties[(string)DecodeString(24754)].Value != null
                             && text == string.Empty)
                         {
-                            text = managementObject.Properties[(string)GetString(24754)].Value.ToString();
+                            text = managementObject.Properties[(string)DecodeString(24754)].Value.ToString();
                             if (text.Length != 0)
                             {
                                 break;
@@ -187,9 +196,9 @@ namespace Licensing2
         {
             if (!cachedReady13)
             {
-                // If ReadVolumeSerial throws, the flag is not set, so the read is retried on the
+                // If ReadDiskSerial throws, the flag is not set, so the read is retried on the
                 // next call.
-                cachedValue13 = ReadVolumeSerial();
+                cachedValue13 = ReadDiskSerial();
                 cachedReady13 = true;
             }
             return (string)cachedValue13;
@@ -202,17 +211,17 @@ namespace Licensing2
             try
             {
                 string text = string.Empty;
-                ManagementClass managementClass = new ManagementClass((string)GetString(23988));
+                ManagementClass managementClass = new ManagementClass((string)DecodeString(23988));
                 ManagementObjectCollection managementObjectCollection = managementClass.GetInstances();
                 foreach (ManagementObject managementObject in managementObjectCollection)
                 {
                     try
                     {
                         if (text == string.Empty
-                            && managementObject.Properties[(string)GetString(23904)] != null
-                            && managementObject.Properties[(string)GetString(23904)].Value != null)
+                            && managementObject.Properties[(string)DecodeString(23904)] != null
+                            && managementObject.Properties[(string)DecodeString(23904)].Value != null)
                         {
-                            text = managementObject.Properties[(string)GetString(23904)].Value.ToString();
+                            text = managementObject.Properties[(string)DecodeString(23904)].Value.ToString();
                             if (text.Length != 0)
                             {
                                 break;
@@ -257,17 +266,17 @@ namespace Licensing2
             try
             {
                 string text = string.Empty;
-                ManagementClass managementClass = new ManagementClass((string)GetString(23988));
+                ManagementClass managementClass = new ManagementClass((string)DecodeString(23988));
                 ManagementObjectCollection managementObjectCollection = managementClass.GetInstances();
                 foreach (ManagementObject managementObject in managementObjectCollection)
                 {
                     try
                     {
                         if (text == string.Empty
-                            && managementObject.Properties[(string)GetString(24448)] != null
-                            && managementObject.Properties[(string)GetString(24448)].Value != null)
+                            && managementObject.Properties[(string)DecodeString(24448)] != null
+                            && managementObject.Properties[(string)DecodeString(24448)].Value != null)
                         {
-                            text = managementObject.Properties[(string)GetString(24448)].Value.ToString();
+                            text = managementObject.Properties[(string)DecodeString(24448)].Value.ToString();
                             if (text.Length != 0)
                             {
                                 break;

@@ -173,7 +173,7 @@ namespace Licensing2
 			memoryStream.Write(array, 0, array.Length);
 			memoryStream.Position = 0L;
 			support = new ArithmeticSupport();
-			array = support.ReadStream(memoryStream, true);
+			array = support.DecryptStream(memoryStream, true);
 			// The year is rebuilt from the hex text of the first two bytes, read as decimal. Bytes
 			// 0x20 and 0x24 give "2024", which becomes 2024. Month and day must be valid for that
 			// year, or the DateTime constructor throws.
@@ -202,7 +202,7 @@ namespace Licensing2
 			memoryStream.Write((byte[])array, 0, ((byte[])array).Length);
 			memoryStream.Position = 0L;
 			support = new ArithmeticSupport();
-			return ConvertToString(support.ReadCompressed(memoryStream, true));
+			return ConvertToString(support.DecryptStream(memoryStream, true));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -224,7 +224,7 @@ namespace Licensing2
 			memoryStream.Write(array, 0, array.Length);
 			memoryStream.Position = 0L;
 			support = new ArithmeticSupport();
-			array2 = support.ApplyKey(memoryStream, key, true);
+			array2 = support.EncryptStreamWithKey(memoryStream, (byte[])key, true);
 			return EncodeText(BytesToString(array2));
 		}
 
@@ -247,7 +247,7 @@ namespace Licensing2
 			memoryStream.Write(array, 0, array.Length);
 			memoryStream.Position = 0L;
 			support = new ArithmeticSupport();
-			array2 = support.ApplyKey(memoryStream, key, true);
+			array2 = support.ProcessBytes(memoryStream, (byte[])key, true);
 			return BytesToString(array2);
 		}
 
@@ -265,7 +265,7 @@ namespace Licensing2
 			memoryStream.Write(array, 0, array.Length);
 			memoryStream.Position = 0L;
 			support = new ArithmeticSupport();
-			array2 = support.ApplyTextKey(memoryStream, key, true);
+			array2 = support.ProcessBytes(memoryStream, (byte[])key, true);
 			text = "";
 			for (num = 0; num < array2.Length; num++)
 			{
@@ -274,6 +274,107 @@ namespace Licensing2
 				text += (char)array2[num];
 			}
 			return text;
+		}
+
+		/// <summary>
+		/// The primary key text as bytes, one byte per character, as the ciphers take it.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] GetBytes()
+		{
+			byte[] array;
+			int num;
+			array = new byte[((string)primaryInput).Length];
+			for (num = 0; num < array.Length; num++)
+			{
+				array[num] = Convert.ToByte(((string)primaryInput)[num]);
+			}
+			return array;
+		}
+
+		/// <summary>
+		/// Reads hex digits as one byte: "20" gives 0x20.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static byte ParseByte(string text)
+		{
+			return Convert.ToByte(text, 16);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static byte ToByte(int value)
+		{
+			return Convert.ToByte(value);
+		}
+
+		/// <summary>
+		/// Encrypts the date bytes with the keys DecodeDate decrypts with and writes each
+		/// encrypted byte as three hex digits, the groups DecodeDate reads back with ParseByte.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string EncodeDateBytes(byte[] array)
+		{
+			byte[] encrypted;
+			string text;
+			int num;
+			encrypted = new ArithmeticSupport().EncryptBytesByMode(array, true);
+			text = "";
+			for (num = 0; num < encrypted.Length; num++)
+			{
+				text = string.Concat(text, encrypted[num].ToString("X3"));
+			}
+			return text;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string ConvertToString(byte[] array)
+		{
+			return GetTextEncoding().GetString(array);
+		}
+
+		/// <summary>
+		/// One character per byte, with the same code (0 to 255).
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string BytesToString(byte[] array)
+		{
+			string text;
+			int num;
+			text = "";
+			for (num = 0; num < array.Length; num++)
+			{
+				text += (char)array[num];
+			}
+			return text;
+		}
+
+		/// <summary>
+		/// Two hex digits per character code; ToByteArray reads them back.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string EncodeText(string text)
+		{
+			string result;
+			int num;
+			result = "";
+			for (num = 0; num < text.Length; num++)
+			{
+				result = string.Concat(result, ((int)text[num]).ToString("X2"));
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static byte[] ToByteArray(object text)
+		{
+			byte[] array;
+			int num;
+			array = new byte[((string)text).Length / 2];
+			for (num = 0; num < array.Length; num++)
+			{
+				array[num] = ParseByte(((string)text).Substring(num * 2, 2));
+			}
+			return array;
 		}
 	}
 }

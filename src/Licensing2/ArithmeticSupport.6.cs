@@ -197,6 +197,97 @@ namespace Licensing2
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
+            public static Sign Compare(object first, object second)
+            {
+                // Magnitudes are compared without leading zero words, so an unnormalized number
+                // compares by its value.
+                BigNumber x = (BigNumber)first;
+                BigNumber y = (BigNumber)second;
+                uint xLength = x.Length;
+                uint yLength = y.Length;
+                while (xLength > 0u && x.Data[xLength - 1u] == 0u)
+                {
+                    xLength--;
+                }
+
+                while (yLength > 0u && y.Data[yLength - 1u] == 0u)
+                {
+                    yLength--;
+                }
+
+                if (xLength != yLength)
+                {
+                    return xLength > yLength ? Sign.Positive : Sign.Negative;
+                }
+
+                uint index = xLength;
+                while (index-- > 0u)
+                {
+                    if (x.Data[index] != y.Data[index])
+                    {
+                        return x.Data[index] > y.Data[index] ? Sign.Positive : Sign.Negative;
+                    }
+                }
+
+                return Sign.Zero;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public static BigNumber[] DivideWithRemainder(object number, object divisor)
+            {
+                // Returns { quotient, remainder }.
+                BigNumber n = (BigNumber)number;
+                BigNumber d = (BigNumber)divisor;
+                if (ResolveSign(n, d) == Sign.Negative)
+                {
+                    return new BigNumber[] { (BigNumber)WrapUInt(0u), n };
+                }
+
+                TrimNumber(n);
+                TrimNumber(d);
+                if (d.Length == 1u)
+                {
+                    return (BigNumber[])ApplyUnsignedOp(n, d.Data[0]);
+                }
+
+                // Long division one bit at a time, from the top bit of n down.
+                BigNumber quotient = new BigNumber(Sign.Positive, n.Length);
+                BigNumber remainder = (BigNumber)WrapUInt(0u);
+                for (int bit = (int)n.Length * 32 - 1; bit >= 0; bit--)
+                {
+                    remainder = (BigNumber)ShiftLeft(remainder, 1);
+                    remainder.Data[0] |= n.Data[bit >> 5] >> (bit & 31) & 1u;
+                    if (ResolveSign(remainder, d) != Sign.Negative)
+                    {
+                        remainder = remainder - d;
+                        quotient.Data[bit >> 5] |= 1u << (bit & 31);
+                    }
+                }
+
+                TrimNumber(quotient);
+                return new BigNumber[] { quotient, remainder };
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public static BigNumber[] UnsignedOperation(object number, uint divisor)
+            {
+                // Division by one word: returns { quotient, remainder }.
+                BigNumber n = (BigNumber)number;
+                BigNumber quotient = new BigNumber(Sign.Positive, n.Length);
+                ulong rest = 0uL;
+                uint index = n.Length;
+                while (index-- > 0u)
+                {
+                    rest = rest << 32 | n.Data[index];
+                    quotient.Data[index] = (uint)(rest / divisor);
+                    rest %= divisor;
+                }
+
+                TrimNumber(quotient);
+                return new BigNumber[] { quotient, (BigNumber)WrapUInt((uint)rest) };
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void TrimNumber(object e)
             {
                 ((BigNumber)e).Normalize();
@@ -329,6 +420,189 @@ namespace Licensing2
             }
         }
 
+        internal enum Sign
+        {
+            Negative = -1,
+            Zero = 0,
+            Positive = 1
+        }
+
+        /// <summary>
+        /// An unsigned multi-precision number: Data holds 32-bit words, lowest first, and Length
+        /// is the number of words in use (a normalized zero has Length 1).
+        /// </summary>
+        internal sealed class BigNumber
+        {
+            public uint Length;
+            public uint[] Data;
+
+            public BigNumber(Sign sign, uint length)
+            {
+                Data = new uint[length];
+                Length = length;
+            }
+
+            public void Normalize()
+            {
+                while (Length > 0u && Data[Length - 1u] == 0u)
+                {
+                    Length--;
+                }
+
+                if (Length == 0u)
+                {
+                    Length++;
+                }
+            }
+
+            public static implicit operator BigNumber(uint value)
+            {
+                BigNumber result = new BigNumber(Sign.Positive, 1u);
+                result.Data[0] = value;
+                return result;
+            }
+
+            public static implicit operator BigNumber(int value)
+            {
+                return (uint)value;
+            }
+
+            public static BigNumber operator <<(BigNumber number, int bits)
+            {
+                uint words = (uint)bits >> 5;
+                int shift = bits & 31;
+                BigNumber result = new BigNumber(Sign.Positive, number.Length + words + 1u);
+                for (uint index = 0u; index < number.Length; index++)
+                {
+                    ulong value = (ulong)number.Data[index] << shift;
+                    result.Data[index + words] |= (uint)value;
+                    result.Data[index + words + 1u] = (uint)(value >> 32);
+                }
+
+                result.Normalize();
+                return result;
+            }
+
+            public static BigNumber operator >>(BigNumber number, int bits)
+            {
+                uint words = (uint)bits >> 5;
+                int shift = bits & 31;
+                if (words >= number.Length)
+                {
+                    return 0u;
+                }
+
+                BigNumber result = new BigNumber(Sign.Positive, number.Length - words);
+                for (uint index = 0u; index < result.Length; index++)
+                {
+                    ulong value = number.Data[index + words];
+                    if (index + words + 1u < number.Length)
+                    {
+                        value |= (ulong)number.Data[index + words + 1u] << 32;
+                    }
+
+                    result.Data[index] = (uint)(value >> shift);
+                }
+
+                result.Normalize();
+                return result;
+            }
+
+            public static BigNumber operator %(BigNumber number, BigNumber divisor)
+            {
+                return BigNumberOps.DivideWithRemainder(number, divisor)[1];
+            }
+
+            public static uint operator %(BigNumber number, uint divisor)
+            {
+                ulong rest = 0uL;
+                uint index = number.Length;
+                while (index-- > 0u)
+                {
+                    rest = (rest << 32 | number.Data[index]) % divisor;
+                }
+
+                return (uint)rest;
+            }
+
+            public static BigNumber operator *(BigNumber first, BigNumber second)
+            {
+                BigNumber result = new BigNumber(Sign.Positive, first.Length + second.Length);
+                for (uint i = 0u; i < first.Length; i++)
+                {
+                    ulong carry = 0uL;
+                    for (uint j = 0u; j < second.Length; j++)
+                    {
+                        carry += (ulong)first.Data[i] * second.Data[j] + result.Data[i + j];
+                        result.Data[i + j] = (uint)carry;
+                        carry >>= 32;
+                    }
+
+                    result.Data[i + second.Length] = (uint)carry;
+                }
+
+                result.Normalize();
+                return result;
+            }
+
+            /// <summary>
+            /// Difference of magnitudes; first must not be smaller than second.
+            /// </summary>
+            public static BigNumber operator -(BigNumber first, BigNumber second)
+            {
+                BigNumber result = new BigNumber(Sign.Positive, first.Length);
+                ulong borrow = 0uL;
+                for (uint index = 0u; index < first.Length; index++)
+                {
+                    ulong difference = (ulong)first.Data[index] - (index < second.Length ? second.Data[index] : 0u) - borrow;
+                    result.Data[index] = (uint)difference;
+                    borrow = difference >> 63;
+                }
+
+                result.Normalize();
+                return result;
+            }
+
+            public static bool operator ==(BigNumber number, uint value)
+            {
+                number.Normalize();
+                return number.Length == 1u && number.Data[0] == value;
+            }
+
+            public static bool operator !=(BigNumber number, uint value)
+            {
+                return !(number == value);
+            }
+        }
+
+        /// <summary>
+        /// Arithmetic modulo a fixed modulus.
+        /// </summary>
+        internal sealed class ModularContext
+        {
+            private BigNumber modulus;
+
+            public ModularContext(BigNumber modulus)
+            {
+                this.modulus = modulus;
+            }
+
+            /// <summary>
+            /// (a - b) mod modulus, in the range 0 to modulus - 1.
+            /// </summary>
+            public BigNumber Combine(BigNumber a, BigNumber b)
+            {
+                BigNumber x = a % modulus;
+                BigNumber y = b % modulus;
+                if (BigNumberOps.Compare(x, y) != Sign.Negative)
+                {
+                    return x - y;
+                }
+
+                return modulus - (y - x);
+            }
+        }
+
         internal partial class AdapterInfoReader
         {
             [DllImport("iphlpapi.dll", EntryPoint = "GetAdaptersInfo", CharSet = CharSet.Ansi)]
@@ -375,6 +649,49 @@ namespace Licensing2
                 // discards every exception.
                 return text;
             }
+        }
+
+        /// <summary>
+        /// IP_ADAPTER_INFO, one record of the list GetAdaptersInfo writes.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+        internal struct AdapterInfo
+        {
+            public IntPtr Next;
+            public int ComboIndex;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+            public string AdapterName;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 132)]
+            public string AdapterDescription;
+            public uint AddressLength;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] Address;
+            public int Index;
+            public uint Type;
+            public uint DhcpEnabled;
+            public IntPtr CurrentIpAddress;
+            public AddressString IpAddressList;
+            public AddressString GatewayList;
+            public AddressString DhcpServer;
+            public bool HaveWins;
+            public AddressString PrimaryWinsServer;
+            public AddressString SecondaryWinsServer;
+            public long LeaseObtained;
+            public long LeaseExpires;
+        }
+
+        /// <summary>
+        /// IP_ADDR_STRING, an address entry inside AdapterInfo.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+        internal struct AddressString
+        {
+            public IntPtr Next;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
+            public string IpAddress;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
+            public string IpMask;
+            public uint Context;
         }
     }
 }

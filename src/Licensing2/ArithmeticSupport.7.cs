@@ -65,7 +65,6 @@ namespace Licensing2
 		    public AdapterInfoReader()
 		    {
 			    InitializeRuntime();
-			    RegisterInstance(this);
 		    }
 
 		    [MethodImpl(MethodImplOptions.NoInlining)]
@@ -78,6 +77,42 @@ namespace Licensing2
 		    internal static object GetResourceString(int id)
 		    {
 			    return ResourceStrings.StringTable.GetString(id);
+		    }
+
+		    [MethodImpl(MethodImplOptions.NoInlining)]
+		    internal static int GetMarshalSize(Type type)
+		    {
+			    return Marshal.SizeOf(type);
+		    }
+
+		    [MethodImpl(MethodImplOptions.NoInlining)]
+		    internal static IntPtr AllocateNative(IntPtr size)
+		    {
+			    return Marshal.AllocHGlobal(size);
+		    }
+
+		    [MethodImpl(MethodImplOptions.NoInlining)]
+		    internal static IntPtr ReallocateNative(IntPtr buffer, IntPtr size)
+		    {
+			    return Marshal.ReAllocHGlobal(buffer, size);
+		    }
+
+		    [MethodImpl(MethodImplOptions.NoInlining)]
+		    internal static void FreeNative(IntPtr buffer)
+		    {
+			    Marshal.FreeHGlobal(buffer);
+		    }
+
+		    [MethodImpl(MethodImplOptions.NoInlining)]
+		    internal static object ReadStructure(IntPtr buffer, Type type)
+		    {
+			    return Marshal.PtrToStructure(buffer, type);
+		    }
+
+		    [MethodImpl(MethodImplOptions.NoInlining)]
+		    internal static object ConcatStrings(object first, object second)
+		    {
+			    return string.Concat((string)first, (string)second);
 		    }
 
 		    [MethodImpl(MethodImplOptions.NoInlining)]
@@ -176,7 +211,6 @@ namespace Licensing2
 		    public DiskSerialReader()
 		    {
 			    InitializeRuntime();
-			    RegisterInstance(this);
 		    }
 
 		    [MethodImpl(MethodImplOptions.NoInlining)]
@@ -203,6 +237,54 @@ namespace Licensing2
 			    return ResourceStrings.StringTable.GetString(id);
 		    }
         }
+
+		/// <summary>
+		/// STORAGE_QUERY_TYPE: only the standard query is used.
+		/// </summary>
+		internal enum StorageQueryType
+		{
+			PropertyStandardQuery = 0
+		}
+
+		/// <summary>
+		/// STORAGE_PROPERTY_ID: only the device property is used.
+		/// </summary>
+		internal enum StoragePropertyId
+		{
+			StorageDeviceProperty = 0
+		}
+
+		/// <summary>
+		/// STORAGE_PROPERTY_QUERY, the input of IOCTL_STORAGE_QUERY_PROPERTY.
+		/// </summary>
+		[StructLayout(LayoutKind.Sequential)]
+		internal struct StorageQuery
+		{
+			public StoragePropertyId PropertyId;
+			public StorageQueryType QueryType;
+			public byte AdditionalParameters;
+		}
+
+		/// <summary>
+		/// STORAGE_DEVICE_DESCRIPTOR; the offsets count from the start of the output buffer.
+		/// </summary>
+		[StructLayout(LayoutKind.Sequential)]
+		internal struct StorageDescriptor
+		{
+			public uint Version;
+			public uint Size;
+			public byte DeviceType;
+			public byte DeviceTypeModifier;
+			public byte RemovableMedia;
+			public byte CommandQueueing;
+			public uint VendorIdOffset;
+			public uint ProductIdOffset;
+			public uint ProductRevisionOffset;
+			public uint SerialNumberOffset;
+			public int BusType;
+			public uint RawPropertiesLength;
+			public byte RawDeviceProperties;
+		}
 		
 		#endregion
 		
@@ -227,7 +309,6 @@ namespace Licensing2
                 // if the code in the try block throws.
                 KeyBytes = new byte[0];
                 ContentText = "";
-                RegisterInstance(this);
 
                 try
                 {
@@ -311,6 +392,47 @@ namespace Licensing2
                 }
             }
 			
+		}
+
+		/// <summary>
+		/// The RSA key that verifies licence signatures. The key work is done by the platform's
+		/// RSA; FromXmlString, ToXmlString and Clear come from the RSA base class.
+		/// </summary>
+		internal sealed class LicenseRecord : RSA
+		{
+			private RSA provider;
+
+			public LicenseRecord()
+			{
+				provider = RSA.Create();
+			}
+
+			public override RSAParameters ExportParameters(bool includePrivateParameters)
+			{
+				return provider.ExportParameters(includePrivateParameters);
+			}
+
+			public override void ImportParameters(RSAParameters parameters)
+			{
+				provider.ImportParameters(parameters);
+			}
+
+			/// <summary>
+			/// True when signature is the PKCS#1 v1.5 signature of the SHA-1 hash of data.
+			/// </summary>
+			public bool CheckSignature(byte[] data, byte[] signature)
+			{
+				return provider.VerifyData(data, signature, HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
+			}
+
+			protected override void Dispose(bool disposing)
+			{
+				if (disposing)
+				{
+					provider.Dispose();
+				}
+				base.Dispose(disposing);
+			}
 		}
        
         #endregion

@@ -159,6 +159,19 @@ namespace Licensing2
                 }
             }
 
+            /// <summary>生成新的随机密钥.
+            /// </summary>
+            /// <returns>密钥字节.</returns>
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public byte[] Generate()
+            {
+                // A fresh random 32-byte key replaces the current one and is returned.
+                System.Security.Cryptography.RNGCryptoServiceProvider generator = new System.Security.Cryptography.RNGCryptoServiceProvider();
+                KeyBytes = new byte[32];
+                FillRandomBytes(generator, KeyBytes);
+                return (Byte[])KeyBytes;
+            }
+
             #region 属性
             /// <summary>获取和设置密钥字节.
             /// </summary>
@@ -188,6 +201,15 @@ namespace Licensing2
             public void SetIsValid(bool value)
             {
                 IsBinaryFormat = value;
+            }
+
+            /// <summary>获取公钥文本.
+            /// </summary>
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            [System.Runtime.CompilerServices.SpecialName]
+            public string tmapPgbym2()
+            {
+                return (String)ContentText;
             }
             #endregion
 
@@ -228,7 +250,6 @@ namespace Licensing2
                 KeyBytes = new Byte[0];
                 ContentText = "";
 
-                RegisterInstance(this);
 
                 try
                 {
@@ -454,7 +475,6 @@ namespace Licensing2
             private ByteEncoding()
             {
                 InitializeLibrary();
-                AttachInstance(this);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             static ByteEncoding()

@@ -135,7 +135,6 @@ namespace Licensing2
             public SettingsTable(string[] lines)
             {
                 InitializeRuntime();
-                GYOeqyZrkskh4mqSawU(this);
                 // Keys compare with their default string equality, so they are case-sensitive.
                 values = new Hashtable();
                 Regex splitter = new Regex((string)LookupText(25786), RegexOptions.Compiled);
@@ -285,7 +284,6 @@ namespace Licensing2
                 sypUsX81rm2Q5XVgrSA();
                 sections = new SectionList();
                 lines = new ArrayList();
-                rJxDLD8Id5lpnfSP6Cc(this);
                 XlTKYe7Ygb(H5FKZ3esQV(reader, options));
             }
 
@@ -295,7 +293,6 @@ namespace Licensing2
                 sypUsX81rm2Q5XVgrSA();
                 sections = new SectionList();
                 lines = new ArrayList();
-                rJxDLD8Id5lpnfSP6Cc(this);
                 XlTKYe7Ygb(source);
             }
 
@@ -305,7 +302,16 @@ namespace Licensing2
                 sypUsX81rm2Q5XVgrSA();
                 sections = new SectionList();
                 lines = new ArrayList();
-                rJxDLD8Id5lpnfSP6Cc(this);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public CipherStream(Stream stream) : this(new StreamReader(stream))
+            {
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public CipherStream(string path) : this(new ConfigSource(path))
+            {
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -378,6 +384,180 @@ namespace Licensing2
                 WriteTo(writer);
                 NPKTc58txyYQTHeeHUD(writer);
             }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void Add(ConfigWriter section)
+            {
+                ((SectionList)sections).AddSection(section);
+            }
+
+            /// <summary>
+            /// Reads the source to its end: comment and blank lines before the first section go to
+            /// the loose lines, later ones to the current section, and each header starts a new
+            /// section.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private void XlTKYe7Ygb(ConfigSource source)
+            {
+                ConfigWriter section = null;
+                while (source.ReadField())
+                {
+                    switch (source.GetTokenKind())
+                    {
+                        case EntryKind.EndOfRecord:
+                            section = new ConfigWriter(source.Name);
+                            section.Comment = source.GetQuotedText();
+                            Add(section);
+                            break;
+                        case EntryKind.EndOfLine:
+                            section.SetSettingValue(source.Name, source.GetLineText(), source.GetQuotedText());
+                            break;
+                        default:
+                            if (section == null)
+                            {
+                                ((ArrayList)lines).Add(source.GetQuotedText());
+                            }
+                            else
+                            {
+                                section.AddComment(source.GetQuotedText());
+                            }
+                            break;
+                    }
+                }
+                source.Close2();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private static ConfigSource H5FKZ3esQV(TextReader reader, ReadOptions options)
+            {
+                // None is the only option, so the reader keeps its default separators.
+                return new ConfigSource(reader);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static void sypUsX81rm2Q5XVgrSA()
+            {
+                Startup.ComponentInitializer.ocx0f6Bz2SpB3();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object mhuE5u8f3c0ixRcFKvT(object list)
+            {
+                return ((ArrayList)list).GetEnumerator();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static bool Uvego68TBjxiII0BAbV(object enumerator)
+            {
+                return ((IEnumerator)enumerator).MoveNext();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object AHZRkd8q0kwnvluTx0h(object enumerator)
+            {
+                return ((IEnumerator)enumerator).Current;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static void HfaemH8mMNQDkRmgVIZ(object writer, object text)
+            {
+                ((IniWriter)writer).WriteField((string)text);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static void TAC0O38Y7adhwWNhpLf(object disposable)
+            {
+                ((IDisposable)disposable).Dispose();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static int md7C3r8JwdmFAeOs2iR(object sections)
+            {
+                return ((SectionList)sections).Count;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object MHCw4K8SrIlw6XIoja3(object sections, int index)
+            {
+                return ((SectionList)sections)[index];
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static void w8oh6v8bmkVJZFi3vYL(object writer, object name, object comment)
+            {
+                ((IniWriter)writer).WriteNamedValue((string)name, (string)comment);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object GrsDEQ8N5qXJX7HKoic(object section)
+            {
+                return ((ConfigWriter)section).Name;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object Q49qsg8PPEVTa5WGHTW(object section)
+            {
+                return ((ConfigWriter)section).Comment;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static int q0DmEu8GV1HIcycwxm6(object section)
+            {
+                return ((ConfigWriter)section).ItemCount;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object DKvh488iZ0S0xTnRFCj(object section, int index)
+            {
+                return ((ConfigWriter)section).GetSetting(index);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static EntryKind wtq00W8WWHHU4qZqXYn(object entry)
+            {
+                return ((SectionEntry)entry).GetKind();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static void ednHJN8Q84lqWb3gTew(object writer, object name, object text, object suffix)
+            {
+                ((IniWriter)writer).WriteTypedKeyValue((string)name, (string)text, (string)suffix);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object r8uhGP8avFfuqQMNmoV(object entry)
+            {
+                return ((SectionEntry)entry).Name;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object g1UCDT8RHQlsWPnUNvl(object entry)
+            {
+                return ((SectionEntry)entry).GetText();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object Oxuyfl87XA3arG7awF3(object entry)
+            {
+                return ((SectionEntry)entry).GetSuffix();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static void Bc2hr886IV793DuAAi7(object writer)
+            {
+                ((IniWriter)writer).Close3();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static void NPKTc58txyYQTHeeHUD(object writer)
+            {
+                ((TextWriter)writer).Close();
+            }
+        }
+
+        internal enum ReadOptions
+        {
+            None
         }
     }
 }

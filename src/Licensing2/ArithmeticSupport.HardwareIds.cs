@@ -46,9 +46,9 @@ namespace Licensing2
                         // The value is used directly only when it is non-empty after NormalizeText
                         // and its first character is not the marker. The first adapter that
                         // qualifies wins, and any adapters already collected are ignored.
-                        if (text != null && (string)NormalizeText(text.ToString()) != string.Empty && text.ToString()[0] != GetMarkerChar(31))
+                        if (text != null && (string)NormalizeValue(text.ToString()) != string.Empty && text.ToString()[0] != GetMarkerChar(31))
                         {
-                            cachedValue3 = NormalizeText(text.ToString());
+                            cachedValue3 = NormalizeValue(text.ToString());
                             return (string)cachedValue3;
                         }
                         // Adapters that reach this point are resolved later through the second
@@ -76,7 +76,7 @@ namespace Licensing2
                             }
                             // Unlike the direct path, this path also removes every occurrence of a
                             // decoded substring after normalizing.
-                            cachedValue3 = ((string)NormalizeText(obj.ToString())).Replace((string)DecodeString(5342), string.Empty);
+                            cachedValue3 = ((string)NormalizeValue(obj.ToString())).Replace((string)DecodeString(5342), string.Empty);
                             return (string)cachedValue3;
                         }
                     }
@@ -111,6 +111,21 @@ namespace Licensing2
                 }
 
                 return (string)cachedValue4;
+            }
+
+        /// <summary>
+        /// The UUID of the first computer system product. Nothing is caught here: ReadUuid
+        /// handles every failure.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+             private static string QueryUuid()
+            {
+                foreach (ManagementObject managementObject in new ManagementClass("Win32_ComputerSystemProduct").GetInstances())
+                {
+                    return managementObject["UUID"].ToString();
+                }
+
+                return string.Empty;
             }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -156,7 +171,7 @@ namespace Licensing2
                             }
                             // No substring removal is applied here, unlike the second path of the
                             // adapter address reader.
-                            cachedValue5 = NormalizeText(text3.ToString());
+                            cachedValue5 = NormalizeValue(text3.ToString());
                             return (string)cachedValue5;
                         }
                     }
@@ -172,7 +187,7 @@ namespace Licensing2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
              private static string ReadDiskSerial()
             {
-                if (!E7nBEBdooy)
+                if (!cachedReady6)
                 {
                     try
                     {
@@ -212,7 +227,7 @@ namespace Licensing2
 
                     // The flag is set after the try, so a failed query is not repeated on later
                     // calls.
-                    E7nBEBdooy = true;
+                    cachedReady6 = true;
                 }
 
                 // The cached text is returned only when it differs from the empty string.
@@ -329,6 +344,12 @@ namespace Licensing2
 
                 biosCache = string.Empty;
                 return (string)biosCache;
+            }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+             private static char GetMarkerChar(int code)
+            {
+                return (char)code;
             }
     }
 }

@@ -12,10 +12,6 @@ namespace Licensing2
 		object passphrase = "";
 		object fallbackPassphrase = "";
 
-		static object cachedValue1;
-		static bool cachedReady1;
-		static object cachedValue2;
-		static bool cachedReady2;
 		static object cachedValue3;
 		static bool cachedReady3;
 		static object cachedValue4;
@@ -23,6 +19,7 @@ namespace Licensing2
 		static object cachedValue5;
 		static bool cachedReady5;
 		static object cachedValue6;
+		static bool cachedReady6;
 		static object boardCache;
 		static bool boardCached;
 		static object biosCache;
@@ -303,6 +300,26 @@ namespace Licensing2
 			{
 			}
 			return new byte[1];
+		}
+
+		internal static object DecodeString(int id)
+		{
+			return ResourceStrings.StringTable.GetString(id);
+		}
+
+		static SymmetricAlgorithm CreateCipher()
+		{
+			return new RijndaelManaged();
+		}
+
+		static Encoding GetTextEncoding()
+		{
+			return Encoding.UTF8;
+		}
+
+		static void WriteLog(string text)
+		{
+			System.Diagnostics.Trace.WriteLine(text);
 		}
 	}
 }

@@ -323,7 +323,6 @@ namespace TrialLicensing
 		{
 			// Runs the shared initializer before this instance is registered.
 			RefreshState();
-			RegisterInstance(this);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -446,7 +445,7 @@ namespace TrialLicensing
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object ComputeToken(bool first, bool second, bool third, bool fourth)
 		{
-			return Licensing2.ArithmeticSupport.ComputeToken(first, second, third, fourth);
+			return Licensing2.ArithmeticSupport.AssembleConfigString(first, second, third, fourth);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
