@@ -614,31 +614,31 @@ namespace Licensing2
                 string text = string.Empty;
                 try
                 {
-                    long size = GetMarshalSize(typeof(AdapterInfo));
-                    IntPtr buffer = AllocateNative(new IntPtr(size));
+                    long size = Marshal.SizeOf(typeof(AdapterInfo));
+                    IntPtr buffer = Marshal.AllocHGlobal(new IntPtr(size));
                     int result = GetAdaptersInfo(buffer, ref size);
                     // 111 is the Win32 buffer-overflow code. The call has written the size it
                     // needs into size, so the buffer is enlarged and the call made again.
                     if (result == 111)
                     {
-                        buffer = ReallocateNative(buffer, new IntPtr(size));
+                        buffer = Marshal.ReAllocHGlobal(buffer, new IntPtr(size));
                         result = GetAdaptersInfo(buffer, ref size);
                     }
 
                     if (result != 0)
                     {
-                        FreeNative(buffer);
+                        Marshal.FreeHGlobal(buffer);
                     }
                     else
                     {
                         // Only the first adapter in the returned list is read.
-                        AdapterInfo info = (AdapterInfo)ReadStructure(buffer, typeof(AdapterInfo));
+                        AdapterInfo info = (AdapterInfo)Marshal.PtrToStructure(buffer, typeof(AdapterInfo));
                         for (int index = 0; index < info.AddressLength; index++)
                         {
-                            text = (string)ConcatStrings(text, info.Address[index].ToString((string)GetResourceString(24136)));
+                            text = string.Concat(text, info.Address[index].ToString((string)GetResourceString(24136)));
                         }
 
-                        FreeNative(buffer);
+                        Marshal.FreeHGlobal(buffer);
                     }
                 }
                 catch

@@ -80,42 +80,6 @@ namespace Licensing2
 		    }
 
 		    [MethodImpl(MethodImplOptions.NoInlining)]
-		    internal static int GetMarshalSize(Type type)
-		    {
-			    return Marshal.SizeOf(type);
-		    }
-
-		    [MethodImpl(MethodImplOptions.NoInlining)]
-		    internal static IntPtr AllocateNative(IntPtr size)
-		    {
-			    return Marshal.AllocHGlobal(size);
-		    }
-
-		    [MethodImpl(MethodImplOptions.NoInlining)]
-		    internal static IntPtr ReallocateNative(IntPtr buffer, IntPtr size)
-		    {
-			    return Marshal.ReAllocHGlobal(buffer, size);
-		    }
-
-		    [MethodImpl(MethodImplOptions.NoInlining)]
-		    internal static void FreeNative(IntPtr buffer)
-		    {
-			    Marshal.FreeHGlobal(buffer);
-		    }
-
-		    [MethodImpl(MethodImplOptions.NoInlining)]
-		    internal static object ReadStructure(IntPtr buffer, Type type)
-		    {
-			    return Marshal.PtrToStructure(buffer, type);
-		    }
-
-		    [MethodImpl(MethodImplOptions.NoInlining)]
-		    internal static object ConcatStrings(object first, object second)
-		    {
-			    return string.Concat((string)first, (string)second);
-		    }
-
-		    [MethodImpl(MethodImplOptions.NoInlining)]
 		    internal static void InitializeRuntime()
 		    {
 			    Startup.ComponentInitializer.Initialize();
