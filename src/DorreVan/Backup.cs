@@ -32,19 +32,21 @@ namespace DorreVan
         {
             System.Data.DataTable dtStaff;
             int iPurviewType;
-            if (IsPostBack)
-            {
-                return;
-            }
             dtStaff = new Auth().GetValidatedStaffTable();
             if (dtStaff == null)
             {
+                if (IsPostBack) Response.End();
                 return;
             }
             iPurviewType = (int)dtStaff.Rows[0][LookupString(2902)];
             if (iPurviewType != 1)
             {
                 Response.Write(LookupString(264));
+                Response.End();
+            }
+            if (IsPostBack)
+            {
+                return;
             }
             if (IsRemoteDatabase())
             {
@@ -386,8 +388,9 @@ namespace DorreVan
                         dtResult.Rows.Add(dr2);
                     }
                 }
-                catch
+                catch (Exception exp)
                 {
+                    new Utils().WebMessageBox2(UpdatePanelMain, exp.Message);
                 }
             }
             else

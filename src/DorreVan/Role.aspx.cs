@@ -37,21 +37,23 @@ namespace DorreVan
         {
             int t;
             DataTable dt;
+            dt = new Auth().GetValidatedStaffTable();
+            if (dt == null)
+            {
+                if (IsPostBack) Response.End();
+                return;
+            }
+
+            int result = Convert.ToInt32(dt.Rows[0]["Manager"]);
+            if (result != 1)
+            {
+                Response.Write("شما به این آدرس دسترسی ندارید!");
+                if (IsPostBack) Response.End();
+                return;
+            }
+
             if (!IsPostBack)
             {
-                dt = new Auth().GetValidatedStaffTable();
-                if (dt == null)
-                {
-                    return;
-                }
-
-                int result = Convert.ToInt32(dt.Rows[0]["Manager"]);
-                if (result != 1)
-                {
-                    Response.Write("شما به این آدرس دسترسی ندارید!");
-                    return;
-                }
-
                 GridViewRole1.DataSource = GetLevelRoles("", 0, out t);
                 GridViewRole1.DataBind();
                 SetPager1(t, 0);

@@ -21,18 +21,22 @@ namespace DorreVan
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (IsPostBack)
-                return;
-
             var loginAttr = new Auth().GetValidatedStaffTable();
 
             if (loginAttr == null)
+            {
+                if (IsPostBack) Response.End();
                 return;
+            }
 
             if ((int)loginAttr.Rows[0]["Right"] != 1)
             {
                 Response.Write("<script>window.location.href = 'Staff.aspx';</script>");
+                Response.End();
             }
+
+            if (IsPostBack)
+                return;
 
             ShowRegisterInfo();
         }
@@ -47,7 +51,7 @@ namespace DorreVan
 
             var id = Request.Form["ctl00$MainContent$ID"];
 
-            new Data().Edit(GetResourceString(16624) + id + GetResourceString(10068));
+            new Data().Edit(GetResourceString(16624) + (id ?? "").Replace("'", "''") + GetResourceString(10068));
             new Utils().WebMessageBox2(UpdatePanelMain, "设置成功");
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 
 namespace DorreVan.Tests
@@ -14,6 +15,23 @@ namespace DorreVan.Tests
                 // GetPage asserts HTTP 200; the form is rendered by the page's own controls.
                 Assert.Matches("<form method=\"post\" action=\"" + page + "\\.aspx\"[^>]* id=\"form1\">", browser.GetPage(page + ".aspx"));
             }
+        }
+
+        [Theory]
+        [InlineData("Role", "ButtonDeleteRole")]
+        [InlineData("Setting", "ButtonRegister")]
+        [InlineData("Backup", "ButtonQuery")]
+        public void PostbackWithNoSessionRunsNoHandler(string page, string button)
+        {
+            Assert.Equal("", PostButton(page, "UpdatePanelMain", button));
+        }
+
+        private static string PostButton(string page, string updatePanel, string button)
+        {
+            using var browser = new Browser();
+            string html = browser.GetPage(page + ".aspx");
+            var fields = new Dictionary<string, string> { ["ScriptManager1"] = updatePanel + "|" + button, [button] = button };
+            return browser.Post(page + ".aspx", html, fields, async: true).Content.ReadAsStringAsync().Result;
         }
     }
 }
