@@ -121,6 +121,7 @@ namespace DorreVan
 
             // 把新密码Encrypt， 保存到数据库
             new Data().Edit("update TStaffBasicInfo set LStaffPasswd='" + sHmacsha1Encrypted + "' where LStaffId=" + nStaffId);
+            dr["LStaffPasswd"] = sHmacsha1Encrypted;
             new Utils().WebMessageBox2(UpdatePanelChX, "密码修改成功！");
 
             string sCtlName = "UpdatePanelChX";

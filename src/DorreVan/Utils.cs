@@ -29,7 +29,7 @@ namespace DorreVan
         /// <param name="values">訊息資料。</param>
         public void WebMessageBox1(Page page, string values)
         {
-            page.ClientScript.RegisterStartupScript( page.GetType(), "msgbox", "<script>alert('" + values + "');</script>");
+            page.ClientScript.RegisterStartupScript( page.GetType(), "msgbox", "<script>alert('" + (values ?? "").Replace("'", "\\'") + "');</script>");
         }
         /// <summary>
         /// Web提示視窗。
@@ -38,7 +38,7 @@ namespace DorreVan
         /// <param name="values">訊息資料。</param>
         public void WebMessageBox2(UpdatePanel updatePanel, string values)
         {
-            ScriptManager.RegisterStartupScript( updatePanel, updatePanel.GetType(), "msgbox", "<script>alert('" + values + "');</script>", true);
+            ScriptManager.RegisterStartupScript( updatePanel, updatePanel.GetType(), "msgbox", "alert('" + (values ?? "").Replace("'", "\\'") + "');", true);
         }
         /// <summary>
         /// 執行Javascript腳本。
@@ -168,11 +168,13 @@ namespace DorreVan
                 {
                     mailMessage.Attachments.Add(new Attachment(attachment));
                 }
-                SmtpClient sc = new SmtpClient();
-                sc.Host = (string)drSmtpServer["MailServer"];
-                sc.Credentials = new NetworkCredential((string)drSmtpServer["MailAccount"], AesDecrypt((string)drSmtpServer["MailPassword"]));
-                sc.EnableSsl = (bool)drSmtpServer["MailSsl"];
-                sc.Send(mailMessage);
+                using (SmtpClient sc = new SmtpClient())
+                {
+                    sc.Host = (string)drSmtpServer["MailServer"];
+                    sc.Credentials = new NetworkCredential((string)drSmtpServer["MailAccount"], AesDecrypt((string)drSmtpServer["MailPassword"]));
+                    sc.EnableSsl = (bool)drSmtpServer["MailSsl"];
+                    sc.Send(mailMessage);
+                }
             }
             finally
             {
@@ -345,13 +347,13 @@ namespace DorreVan
 
             if (isDisplay)
             {
-                dt = w.Inquiry(@"Select * from tbXlsDownloadTemplate where TemplateName = N'" + EscapeQuotes(templateName) + "' and TemplateDisplay = 1").Tables[0];
+                dt = w.Inquiry(@"Select * from tbXlsDownloadTemplate where TemplateName = N'" + EscapeQuotes(templateName) + "' and TemplateDisplay = 1 Order by SortS").Tables[0];
             }
             else     
             {
                 dt = w.Inquiry(@"Select * from tbXlsDownloadTemplate where TemplateName = N'" + EscapeQuotes(templateName) + "' Order by SortS").Tables[0];
             }
-            int[] arrayReturn = new int[dt.Select("TemplateExcel like'%X'").Length];
+            int[] arrayReturn = new int[dt.Select("TemplateSum = true and TemplateDisplay = true").Length];
             Int32 arrayCount = 0;
             for (int i = 0; i < dt.Rows.Count; i++)
             {

@@ -26,6 +26,12 @@ namespace DorreVan.Tests
             Assert.Equal("", PostButton(page, "UpdatePanelMain", button));
         }
 
+        [Fact]
+        public void MessageBoxSendsTheAlertWithoutScriptTagsOnAnAsyncPostback()
+        {
+            Assert.Contains("|scriptStartupBlock|ScriptContentNoTags|alert('原密码不能为空！');|", PostButton("PwdChX", "UpdatePanelChX", "ButtonOk"));
+        }
+
         private static string PostButton(string page, string updatePanel, string button)
         {
             using var browser = new Browser();
