@@ -33,6 +33,7 @@ namespace DorreVan
             if (level != ClientQueryString)
             {
                 Response.Write(LookupString(264));
+                return;
             }
             ButtonSetLoginAddr.Visible = level == LookupString(4926);
 

@@ -14,7 +14,7 @@ namespace DorreVan
         {
             string selectedValue = TreeViewLog.SelectedValue;
             DataRow staffRow = ((DataTable)ViewState[LookupString(9750)]).Rows[0];
-            string staffValue = (string)staffRow[LookupString(4880)];
+            string staffValue = ((string)staffRow[LookupString(4880)]).Replace("'", "''");
             string categoryKey = (string)staffRow[LookupString(4902)];
             int level = (int)staffRow[LookupString(2902)];
 

@@ -72,6 +72,7 @@ namespace DorreVan
 			if (loginId != ClientQueryString)
 			{
 				Response.Write(LookupText(264));
+				return;
 			}
 			ViewState[LookupText(9750)] = staffTable;
 			if (loginId == LookupText(10298) || loginId == LookupText(10684))
@@ -315,7 +316,7 @@ namespace DorreVan
 			DataTable dtX = objData.Inquiry("select inquiry_id from inquiry where inquiry_id = (select max(inquiry_id) from inquiry)").Tables[0];
 
 			int id;
-			if (dtX.Rows[0][0].ToString() == "")
+			if (dtX.Rows.Count == 0 || dtX.Rows[0][0].ToString() == "")
 			{
 				id = 1;
 			}
@@ -357,9 +358,9 @@ namespace DorreVan
 			LabelUserName2.Text = (string)dtRow["staff_name"];
 			LabelDepartment2.Text = (string)dtRow["department_title"];
 			LabelMessageTime.Text = dtRow["inquiry_create"].ToString();
-			LabelMessage.Text = (string)dtRow["inquiry_message"];
+			LabelMessage.Text = System.Web.HttpUtility.HtmlEncode((string)dtRow["inquiry_message"]);
 			LabelFeedbackTime.Text = dtRow["inquiry_comment_time"].ToString();
-			LabelFeedback.Text = dtRow["inquiry_comment"].ToString();
+			LabelFeedback.Text = System.Web.HttpUtility.HtmlEncode(dtRow["inquiry_comment"].ToString());
 		}
 
 		protected void ButtonFeedbackOk_Click(object sender, EventArgs e)

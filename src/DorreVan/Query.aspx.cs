@@ -64,6 +64,7 @@ namespace DorreVan
             if (staffLevel != ClientQueryString)
             {
                 Response.Write(LookupText(264));
+                return;
             }
             ViewState[LookupText(9750)] = validatedStaffTable;
 
@@ -94,7 +95,7 @@ namespace DorreVan
 
         protected void ButtonQuery1_Click(object sender, EventArgs e)
         {
-            string cond = textQuery.Value != "" ? DropDownListQuery.SelectedValue + LookupText(10690) + textQuery.Value + LookupText(228) : "";
+            string cond = textQuery.Value != "" ? DropDownListQuery.SelectedValue + LookupText(10690) + EscapeSql(textQuery.Value) + LookupText(228) : "";
             int totalPageNumber;
             GridViewWisTb.DataSource = QueryWisTb(cond, 0, out totalPageNumber); // fetch all wis_tb from the 1st page
             GridViewWisTb.DataBind();
@@ -117,10 +118,10 @@ namespace DorreVan
                 return;
             }
 
-            string leftYear = dateTime1.Value.Substring(0, 4);
-            string leftMonth = dateTime1.Value.Substring(5, 2);
-            string rightYear = dateTime2.Value.Substring(0, 4);
-            string rightMonth = dateTime2.Value.Substring(5, 2);
+            string leftYear = EscapeSql(dateTime1.Value.Substring(0, 4));
+            string leftMonth = EscapeSql(dateTime1.Value.Substring(5, 2));
+            string rightYear = EscapeSql(dateTime2.Value.Substring(0, 4));
+            string rightMonth = EscapeSql(dateTime2.Value.Substring(5, 2));
 
             string[] condParts = { LookupText(21174), leftYear, LookupText(21196), leftYear,
                                    LookupText(21226), leftMonth, LookupText(21260), rightYear,
@@ -157,12 +158,12 @@ namespace DorreVan
                 return;
             }
 
-            string leftYear = dateTime1.Value.Substring(0, 4);
-            string leftMonth = dateTime1.Value.Substring(5, 2);
-            string rightYear = dateTime2.Value.Substring(0, 4);
-            string rightMonth = dateTime2.Value.Substring(5, 2);
+            string leftYear = EscapeSql(dateTime1.Value.Substring(0, 4));
+            string leftMonth = EscapeSql(dateTime1.Value.Substring(5, 2));
+            string rightYear = EscapeSql(dateTime2.Value.Substring(0, 4));
+            string rightMonth = EscapeSql(dateTime2.Value.Substring(5, 2));
 
-            string[] condParts = { DropDownListQuery.SelectedValue, LookupText(10690), textQuery.Value, LookupText(21370),
+            string[] condParts = { DropDownListQuery.SelectedValue, LookupText(10690), EscapeSql(textQuery.Value), LookupText(21370),
                                    leftYear, LookupText(21196), leftYear, LookupText(21226),
                                    leftMonth, LookupText(21260), rightYear, LookupText(21196),
                                    rightYear, LookupText(21296), rightMonth, LookupText(21330)
@@ -198,7 +199,7 @@ namespace DorreVan
             DataTable maxIdTable = data.Inquiry(LookupText(19776) + tableName).Tables[0];
             int newId = maxIdTable.Rows[0][0].ToString() == "" ? 1 : (int)maxIdTable.Rows[0][0] + 1;
 
-            string staffUid = Request.Form[LookupText(21430)];
+            string staffUid = EscapeSql(Request.Form[LookupText(21430)]);
             if (!CheckStaffExists(staffUid)) return;
             string staffName = Request.Form[LookupText(21458)];
             if (!CheckStaffName(staffName, staffUid)) return;
@@ -251,7 +252,7 @@ namespace DorreVan
             sql = sql + LookupText(11138) + month;
             for (int i = 0; i < columnTable.Rows.Count; i++)
             {
-                sql = sql + LookupText(5660) + Request.Form[LookupText(21404) + (i + 6)] + LookupText(228);
+                sql = sql + LookupText(5660) + EscapeSql(Request.Form[LookupText(21404) + (i + 6)]) + LookupText(228);
             }
             sql += LookupText(5692);
             data.Edit(sql);
@@ -337,6 +338,7 @@ namespace DorreVan
 
             DataKey dataKey = GridViewWisTb.DataKeys[int.Parse((string)e.CommandArgument)];
             editWageId.Value = dataKey[LookupText(2214)].ToString();
+            ViewState["EditWageId"] = editWageId.Value;
 
             string tableName = LookupText(19762) + TreeViewTemplate.SelectedValue;
             int totalPage;
@@ -375,9 +377,9 @@ namespace DorreVan
 
             string tableName = LookupText(19762) + TreeViewTemplate.SelectedValue;
             string category = TreeViewTemplate.SelectedNode.Text;
-            string wageId = editWageId.Value;
+            string wageId = (string)ViewState["EditWageId"];
 
-            string staffUid = Request.Form[LookupText(21728)];
+            string staffUid = EscapeSql(Request.Form[LookupText(21728)]);
             if (!CheckStaffExists(staffUid)) return;
             string staffName = Request.Form[LookupText(21758)];
             if (!CheckStaffName(staffName, staffUid)) return;
@@ -425,7 +427,7 @@ namespace DorreVan
             for (int i = 0; i < columnTable.Rows.Count; i++)
             {
                 sql = string.Concat(new object[] { sql, LookupText(20476), columnTable.Rows[i][LookupText(2214)], LookupText(21988),
-                                                   Request.Form[LookupText(21700) + (i + 6)], LookupText(228) });
+                                                   EscapeSql(Request.Form[LookupText(21700) + (i + 6)]), LookupText(228) });
             }
             sql = sql + LookupText(12742) + wageId;
             data.Edit(sql);
@@ -609,7 +611,7 @@ namespace DorreVan
                     catch (Exception)
                     {
                         ViewState[LookupText(22024) + i] = LookupText(22042);
-                        break;
+                        continue;
                     }
                     object sum = ViewState[LookupText(22024) + i];
                     if (sum is decimal)
@@ -719,7 +721,7 @@ namespace DorreVan
                                         record.Table.Columns[i].Caption, LookupText(1236) };
                 html = string.Concat(labelParts);
                 object[] inputParts = { html, LookupText(22556), inputPrefix, i - 1, LookupText(22638),
-                                        record.ItemArray[i], LookupText(22730) };
+                                        System.Web.HttpUtility.HtmlEncode(record.ItemArray[i].ToString()), LookupText(22730) };
                 html = string.Concat(inputParts);
                 if (i == half)
                 {
@@ -788,6 +790,11 @@ namespace DorreVan
         private static string LookupText(int id)
         {
             return (string)ResourceStrings.StringTable.Sg2rAh8hw6(id);
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

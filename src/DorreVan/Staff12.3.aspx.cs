@@ -153,17 +153,17 @@ namespace DorreVan
 
             String strPassword = ((TextBox)tableCellCollection[8].FindControl((string)GetLocalizedText(13918))).Text;
 
-            String strSQL = (string)GetLocalizedText(14812) + strName;
+            String strSQL = (string)GetLocalizedText(14812) + QuoteSqlText(strName);
 
-            strSQL += (string)GetLocalizedText(14876) + ((TextBox)tableCellCollection[3].Controls[0]).Text;
+            strSQL += (string)GetLocalizedText(14876) + QuoteSqlText(((TextBox)tableCellCollection[3].Controls[0]).Text);
 
-            strSQL += (string)GetLocalizedText(14504) + ((DropDownList)tableCellCollection[4].FindControl((string)GetLocalizedText(13870))).SelectedItem.Text;
+            strSQL += (string)GetLocalizedText(14504) + QuoteSqlText(((DropDownList)tableCellCollection[4].FindControl((string)GetLocalizedText(13870))).SelectedItem.Text);
 
-            strSQL += (string)GetLocalizedText(14542) + ((TextBox)tableCellCollection[5].Controls[0]).Text;
+            strSQL += (string)GetLocalizedText(14542) + QuoteSqlText(((TextBox)tableCellCollection[5].Controls[0]).Text);
 
-            strSQL += (string)GetLocalizedText(14574) + strMoveTo;
+            strSQL += (string)GetLocalizedText(14574) + QuoteSqlText(strMoveTo);
 
-            strSQL += (string)GetLocalizedText(14612) + strInsert;
+            strSQL += (string)GetLocalizedText(14612) + QuoteSqlText(strInsert);
 
             if (strPassword != "")
             {

@@ -69,6 +69,7 @@ namespace DorreVan
                     if(text != ClientQueryString)
                     {
                         Response.Write((string)GetLocalizedText(264));
+                        return;
                     }
                     ViewState[(string)GetLocalizedText(9750)] = dt;
                     DataTable ddt = (DataTable)new Data().Inquiry((string)GetLocalizedText(10392)).Tables[0];

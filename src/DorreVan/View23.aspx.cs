@@ -73,6 +73,7 @@ namespace DorreVan
             if (ClientQueryString != this.ClientQueryString)
             {
                 this.Response.Write("授权异常");
+                return;
             }
             this.ViewState["dtUser"] = dtUser;
 
@@ -154,6 +155,10 @@ namespace DorreVan
 
             Data db = new Data();
             db.Edit(string.Concat(cmds));
+            drInfo["UserName"] = UserName;
+            drInfo["Tel"] = Tels;
+            drInfo["Mobile"] = Mobiles;
+            drInfo["Email"] = Emails;
 
             spanUserName.InnerText = UserName;
             spanTel.InnerText = Tels;
@@ -540,9 +545,12 @@ namespace DorreVan
                     catch (Exception)
                     {
                         this.ViewState["Sum" + i] = "--";
-                        break;
+                        continue;
                     }
-                    this.ViewState["Sum" + i] = (decimal)this.ViewState["Sum" + i] + amount;
+                    if (this.ViewState["Sum" + i] is decimal)
+                    {
+                        this.ViewState["Sum" + i] = (decimal)this.ViewState["Sum" + i] + amount;
+                    }
                 }
             }
 
@@ -627,7 +635,7 @@ namespace DorreVan
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadTemplates()
         {
-            DataTable dt = (DataTable)new Data().Inquiry("select name from Codes where Types=27").Tables[0];
+            DataTable dt = (DataTable)new Data().Inquiry("select Id, hzrq from Codes where Types=27").Tables[0];
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 DropDownListTemplate.Items.Add(new ListItem((String)dt.Rows[i]["hzrq"], dt.Rows[i]["Id"].ToString()));
