@@ -30,6 +30,7 @@ namespace DorreVan
                 Color.FromArgb(255, random.Next(150, 256), 255),
                 (float)random.Next(91));
             graphics.FillRectangle(background, bounds);
+            background.Dispose();
 
             // One dot per ten pixels: 80 x 20 / 10 gives 160 dots.
             for (int dot = 0; dot < image.Width * image.Height / 10; dot++)
@@ -38,6 +39,7 @@ namespace DorreVan
                 int x = random.Next(0, image.Width);
                 int y = random.Next(0, image.Height);
                 graphics.DrawRectangle(dotPen, x, y, 1, 1);
+                dotPen.Dispose();
             }
 
             for (int line = 0; line < 2; line++)
@@ -48,6 +50,7 @@ namespace DorreVan
                 Point control2 = new Point(random.Next(image.Width), random.Next(image.Height));
                 Point end = new Point(image.Width, random.Next(image.Height));
                 graphics.DrawBezier(linePen, start, control1, control2, end);
+                linePen.Dispose();
             }
 
             string code = GenerateText(4);
@@ -77,6 +80,9 @@ namespace DorreVan
                 // characters.
                 graphics.Transform = transform;
                 graphics.DrawString(character, font, textBrush, new PointF(centerX - size.Width / 2f, centerY - size.Height / 2f));
+                font.Dispose();
+                textBrush.Dispose();
+                transform.Dispose();
             }
 
             // The Graphics is released before saving so every drawing call has been applied to the

@@ -106,7 +106,7 @@ namespace DorreVan
 				return;
 			}
 			strExtension = Path.GetExtension(FileUploadStaff.FileName);
-			strFileName = Server.MapPath(GetLocalizedText(14048) + strExtension);
+			strFileName = Server.MapPath(GetLocalizedText(14048) + Guid.NewGuid().ToString("N") + strExtension);
 			blAllOk = true;
 			blAllNg = true;
 
@@ -124,7 +124,6 @@ namespace DorreVan
 				{
 					objDataTable = (DataTable)ReadExcelTable(objData, strFileName);
 				}
-				File.Delete(strFileName);
 
 				intRowCount = objDataTable.Rows.Count;
 				if(intRowCount == 0)
@@ -177,6 +176,10 @@ namespace DorreVan
 			catch(Exception ex)
 			{
 				new Utils().WebMessageBox2(UpdatePanelMain, ex.Message);
+			}
+			finally
+			{
+				if(File.Exists(strFileName)) File.Delete(strFileName);
 			}
 
 			if(blAllNg) return;

@@ -139,13 +139,14 @@ namespace DorreVan
                 selectedText = (string)((DataTable)GetPagedTable((string)GetLocalizedText(10220) + keyValue, 0, out pageCount)).Rows[0][(string)GetLocalizedText(4902)];
             }
 
-            // Every item whose text equals the stored name is marked selected, so duplicate
-            // department names give more than one selected item.
+            // Only the first item whose text equals the stored name is marked selected, so
+            // duplicate department names still give one selected item.
             for (int i = 0; i < departmentItemList.Count; i++)
             {
                 if (departmentItemList[i].Text == selectedText)
                 {
                     departmentItemList[i].Selected = true;
+                    selectedText = null;
                 }
                 department.Items.Add(departmentItemList[i]);
             }
@@ -159,9 +160,13 @@ namespace DorreVan
                 {
                     // The bitmap exists only to give a drawing surface for measuring; its 200 by
                     // 20 size does not limit the measured width.
-                    Graphics g = Graphics.FromImage(new Bitmap(200, 20));
+                    Bitmap bitmap = new Bitmap(200, 20);
+                    Graphics g = Graphics.FromImage(bitmap);
                     Font font = new Font((string)GetLocalizedText(14910), 10.5F);
                     SizeF sizeF = g.MeasureString(textBoxOfName.Text, font);
+                    font.Dispose();
+                    g.Dispose();
+                    bitmap.Dispose();
                     int allCellWidth = (int)sizeF.Width;
                     // The width never drops below 47 pixels, so a box with a short or empty text
                     // stays usable.

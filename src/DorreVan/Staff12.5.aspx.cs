@@ -29,14 +29,13 @@ namespace DorreVan
 
             DataTable table = (DataTable)data.Inquiry("SELECT IdentificationCode FROM [Staff] ORDER BY IdentificationCode DESC").Tables[0];
 
-            // Reading Rows[0] assumes the query returns at least one row; an empty Staff table
-            // throws here, and only an empty-text first value falls back to 1. With a highest code
-            // of 41 the new node gets 42.
-            int code = (table.Rows[0][0].ToString() != "" ? int.Parse(table.Rows[0][0].ToString()) + 1 : 1);
+            // An empty Staff table, or an empty-text first value, falls back to 1. With a highest
+            // code of 41 the new node gets 42.
+            int code = (table.Rows.Count > 0 && table.Rows[0][0].ToString() != "" ? int.Parse(table.Rows[0][0].ToString()) + 1 : 1);
 
             DataTable table1 = (DataTable)data.Inquiry("SELECT SortNo FROM [Staff] ORDER BY SortNo DESC").Tables[0];
 
-            int sort = (table1.Rows[0][0].ToString() != "" ? int.Parse(table1.Rows[0][0].ToString()) + 1 : 1);
+            int sort = (table1.Rows.Count > 0 && table1.Rows[0][0].ToString() != "" ? int.Parse(table1.Rows[0][0].ToString()) + 1 : 1);
 
             // Nothing is written, and the tree is left unchanged, unless the name passes the
             // feedback check.
@@ -91,11 +90,11 @@ namespace DorreVan
 
             DataTable table = (DataTable)data.Inquiry("SELECT IdentificationCode FROM [Staff] ORDER BY IdentificationCode DESC").Tables[0];
 
-            int code = (table.Rows[0][0].ToString() != "" ? int.Parse(table.Rows[0][0].ToString()) + 1 : 1);
+            int code = (table.Rows.Count > 0 && table.Rows[0][0].ToString() != "" ? int.Parse(table.Rows[0][0].ToString()) + 1 : 1);
 
             DataTable table1 = (DataTable)data.Inquiry("SELECT SortNo FROM [Staff] ORDER BY SortNo DESC").Tables[0];
 
-            int sort = (table1.Rows[0][0].ToString() != "" ? int.Parse(table1.Rows[0][0].ToString()) + 1 : 1);
+            int sort = (table1.Rows.Count > 0 && table1.Rows[0][0].ToString() != "" ? int.Parse(table1.Rows[0][0].ToString()) + 1 : 1);
 
             // SelectedValue must parse as an integer, so a node has to be selected before a child
             // can be added.

@@ -53,6 +53,7 @@ namespace DorreVan
 			if (staffValue != ClientQueryString)
 			{
 				Response.Write(GetString(264));
+				return;
 			}
 			ViewState[GetString(9750)] = staffTable;
 			LoadTemplates();
@@ -109,7 +110,7 @@ namespace DorreVan
 			}
 
 			string extension = Path.GetExtension(FileUploadWisTb.FileName);
-			string uploadFilePath = Server.MapPath(GetString(19736) + extension);
+			string uploadFilePath = Server.MapPath(GetString(19736) + Guid.NewGuid().ToString("N") + extension);
 			bool allSucceeded = true;
 			bool noneSucceeded = true;
 			Data data = new Data();
@@ -129,7 +130,6 @@ namespace DorreVan
 				{
 					dataTable = data.Excel2DataTable(uploadFilePath);
 				}
-				File.Delete(uploadFilePath);
 
 				int rowCount = dataTable.Rows.Count;
 				if (rowCount == 0)
@@ -181,6 +181,13 @@ namespace DorreVan
 			catch (Exception ex)
 			{
 				new Utils().WebMessageBox2(UpdatePanelMain, ex.Message);
+			}
+			finally
+			{
+				if (File.Exists(uploadFilePath))
+				{
+					File.Delete(uploadFilePath);
+				}
 			}
 
 			if (noneSucceeded)
@@ -521,7 +528,8 @@ namespace DorreVan
 			{
 				return;
 			}
-			Graphics graphics = Graphics.FromImage(new Bitmap(200, 20));
+			Bitmap bitmap = new Bitmap(200, 20);
+			Graphics graphics = Graphics.FromImage(bitmap);
 			Font font = new Font(GetString(14910), 10.5f);
 			TextBox textBox1 = (TextBox)e.Row.Cells[2].Controls[0];
 			SizeF size1 = graphics.MeasureString(textBox1.Text, font);
@@ -531,6 +539,9 @@ namespace DorreVan
 			SizeF size2 = graphics.MeasureString(textBox2.Text, font);
 			int width2 = (int)size2.Width;
 			textBox2.Width = Unit.Pixel(width2 > 47 ? width2 : 47);
+			font.Dispose();
+			graphics.Dispose();
+			bitmap.Dispose();
 		}
 
 		private void LoadTemplates()

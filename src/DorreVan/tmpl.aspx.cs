@@ -456,9 +456,13 @@ namespace DorreVan
                 if (e.Row.Cells[i].Controls.Count == 0) continue;
                 TextBox txt = e.Row.Cells[i].Controls[0] as TextBox;
                 if (txt == null) continue;
-                Graphics g = Graphics.FromImage(new Bitmap(200, 20));
+                Bitmap bitmap = new Bitmap(200, 20);
+                Graphics g = Graphics.FromImage(bitmap);
                 Font f = new Font(Str(14910), 10.5f);            // g 和 f 用于测量字符串宽度
                 SizeF size = g.MeasureString(txt.Text, f);
+                f.Dispose();
+                g.Dispose();
+                bitmap.Dispose();
                 int width = (int)size.Width;
                 txt.Width = Unit.Pixel(width > 47 ? width : 47);
             }
