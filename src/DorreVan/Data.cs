@@ -38,14 +38,16 @@ namespace DorreVan
 
             strConn = "Provider=MICROSOFT.JET.OLEDB.4.0; Data Source=" + filePath + "; Extended Properties=Excel 8.0;";
 
-            OleDbConnection conn = new OleDbConnection(strConn);
-            conn.Open();
+            using (OleDbConnection conn = new OleDbConnection(strConn))
+            {
+                conn.Open();
 
-            OleDbDataAdapter myCommand = new OleDbDataAdapter("SELECT * FROM [Sheet1$]", conn);
-            DataSet ds = new DataSet();
-            myCommand.Fill(ds);
-            conn.Close();
-            return ds.Tables[0];
+                OleDbDataAdapter myCommand = new OleDbDataAdapter("SELECT * FROM [Sheet1$]", conn);
+                DataSet ds = new DataSet();
+                myCommand.Fill(ds);
+                conn.Close();
+                return ds.Tables[0];
+            }
         }
 
         /// <summary>
@@ -56,55 +58,57 @@ namespace DorreVan
         public DataTable Csv2DataTable(string filePath)
         {
             DataTable dt = new DataTable();
-            FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
-            StreamReader sr = new StreamReader(fs, Encoding.GetEncoding("Big5"));
-            //記錄每次讀取的一行記錄
-            string strLine = "";
-            //記錄每行記錄中的各字段內容
-            string[] aryLine = null;
-            bool IsFirst = false;
-            int colCount = 0;
-
-            while ((strLine = sr.ReadLine()) != null)
+            using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+            using (StreamReader sr = new StreamReader(fs, Encoding.GetEncoding("Big5")))
             {
-                aryLine = strLine.Split(',');
+                //記錄每次讀取的一行記錄
+                string strLine = "";
+                //記錄每行記錄中的各字段內容
+                string[] aryLine = null;
+                bool IsFirst = false;
+                int colCount = 0;
 
-                int j = 0;
-                //创建列
-                if (!IsFirst)
+                while ((strLine = sr.ReadLine()) != null)
                 {
-                    colCount = aryLine.Length;
-                    foreach (string str in aryLine)
-                    {
-                        dt.Columns.Add(str);
-                    }
-                    IsFirst = true;
-                }
-                else
-                {
-                    //创建行
-                    DataRow dr = dt.NewRow();
+                    aryLine = strLine.Split(',');
 
-                    for (j = 0; j < colCount; j++)
+                    int j = 0;
+                    //创建列
+                    if (!IsFirst)
                     {
-                        if (System.Linq.Enumerable.Any(aryLine[j]))
+                        colCount = aryLine.Length;
+                        foreach (string str in aryLine)
                         {
-                            ///2017.05.09 如果第一個是這符號'表示是文字格式，所以還原回來
-                            /// 預防0被濾掉
-                            dr[j] = aryLine[j][0] == '\'' ? aryLine[j].Substring(1) : aryLine[j];
+                            dt.Columns.Add(str);
                         }
-                        else
-                        {
-                            dr[j] = null;
-                        }
+                        IsFirst = true;
                     }
+                    else
+                    {
+                        //创建行
+                        DataRow dr = dt.NewRow();
 
-                    dt.Rows.Add(dr);
+                        for (j = 0; j < colCount; j++)
+                        {
+                            if (j < aryLine.Length && System.Linq.Enumerable.Any(aryLine[j]))
+                            {
+                                ///2017.05.09 如果第一個是這符號'表示是文字格式，所以還原回來
+                                /// 預防0被濾掉
+                                dr[j] = aryLine[j][0] == '\'' ? aryLine[j].Substring(1) : aryLine[j];
+                            }
+                            else
+                            {
+                                dr[j] = null;
+                            }
+                        }
+
+                        dt.Rows.Add(dr);
+                    }
                 }
+                sr.Close();
+                fs.Close();
+                return dt;
             }
-            sr.Close();
-            fs.Close();
-            return dt;
         }
 
         /// <summary>
@@ -124,8 +128,8 @@ namespace DorreVan
             HttpContext.Current.Response.ClearHeaders();
             HttpContext.Current.Response.Buffer = true;
 
-            HttpContext.Current.Response.ContentType = "text/csv;charset=utf-16";
-            HttpContext.Current.Response.Charset = "utf-16";
+            HttpContext.Current.Response.ContentType = "text/csv";
+            HttpContext.Current.Response.Charset = Encoding.Default.WebName;
             HttpContext.Current.Response.ContentEncoding = Encoding.Default;
             HttpContext.Current.Response.AppendHeader("Content-Disposition", "attachment;filename=" + fileName);
 
@@ -186,8 +190,8 @@ namespace DorreVan
             HttpContext.Current.Response.ClearHeaders();
             HttpContext.Current.Response.Buffer = true;
 
-            HttpContext.Current.Response.ContentType = "text/csv;charset=utf-16";
-            HttpContext.Current.Response.Charset = "utf-16";
+            HttpContext.Current.Response.ContentType = "text/csv";
+            HttpContext.Current.Response.Charset = Encoding.Default.WebName;
             HttpContext.Current.Response.ContentEncoding = Encoding.Default;//要輸出csv用的
             HttpContext.Current.Response.AppendHeader("Content-Disposition", "attachment;filename=" + fileName);
             //-------------------
@@ -239,17 +243,19 @@ namespace DorreVan
         /// <returns></returns>
         public DataSet Inquiry(string strInquiry)
         {
-            SqlConnection Conn = new SqlConnection(_connectionString);
-            Conn.Open();
+            using (SqlConnection Conn = new SqlConnection(_connectionString))
+            {
+                Conn.Open();
 
-            SqlDataAdapter myCommand = new SqlDataAdapter(strInquiry, Conn);
-            DataSet ds = new DataSet();
+                SqlDataAdapter myCommand = new SqlDataAdapter(strInquiry, Conn);
+                DataSet ds = new DataSet();
 
-            myCommand.Fill(ds);
+                myCommand.Fill(ds);
 
-            Conn.Close();
+                Conn.Close();
 
-            return ds;
+                return ds;
+            }
         }
 
         /// <summary>
@@ -258,13 +264,14 @@ namespace DorreVan
         /// <param name="strEdit">查詢字串</param>
         public void Edit(string strEdit)
         {
-            SqlConnection Conn = new SqlConnection(_connectionString);
+            using (SqlConnection Conn = new SqlConnection(_connectionString))
+            {
+                SqlCommand myCommand = new SqlCommand(strEdit, Conn);
 
-            SqlCommand myCommand = new SqlCommand(strEdit, Conn);
-
-            Conn.Open();
-            myCommand.ExecuteNonQuery();
-            Conn.Close();
+                Conn.Open();
+                myCommand.ExecuteNonQuery();
+                Conn.Close();
+            }
         }
 
         /// <summary>
@@ -274,14 +281,15 @@ namespace DorreVan
         /// <param name="parameters">參數</param>
         public void Edit(string strEdit, params SqlParameter[] parameters)
         {
-            SqlConnection Conn = new SqlConnection(_connectionString);
+            using (SqlConnection Conn = new SqlConnection(_connectionString))
+            {
+                SqlCommand myCommand = new SqlCommand(strEdit, Conn);
+                myCommand.Parameters.AddRange(parameters);
 
-            SqlCommand myCommand = new SqlCommand(strEdit, Conn);
-            myCommand.Parameters.AddRange(parameters);
-
-            Conn.Open();
-            myCommand.ExecuteNonQuery();
-            Conn.Close();
+                Conn.Open();
+                myCommand.ExecuteNonQuery();
+                Conn.Close();
+            }
         }
 
         /// <summary>
@@ -297,26 +305,28 @@ namespace DorreVan
         /// <returns></returns>
         public DataSet PagingX(string tableName, string fields, string @where, string orderBy, int pageSize, int pageIndex, out int pageCount)
         {
-            SqlConnection con = new SqlConnection(_connectionString);
-            con.Open();
-            SqlCommand command = con.CreateCommand();
-            command.CommandText = "PagingX";
-            command.CommandType = CommandType.StoredProcedure;
+            using (SqlConnection con = new SqlConnection(_connectionString))
+            {
+                con.Open();
+                SqlCommand command = con.CreateCommand();
+                command.CommandText = "PagingX";
+                command.CommandType = CommandType.StoredProcedure;
 
-            command.Parameters.AddWithValue("TableName", tableName);
-            command.Parameters.AddWithValue("Fields", fields);
-            command.Parameters.AddWithValue("Where", @where);
-            command.Parameters.AddWithValue("OrderBy", orderBy);
-            command.Parameters.AddWithValue("PageSize", pageSize);
-            command.Parameters.AddWithValue("PageIndex", pageIndex);
-            command.Parameters.Add("TotalCount", SqlDbType.Int).Direction = ParameterDirection.Output;
+                command.Parameters.AddWithValue("TableName", tableName);
+                command.Parameters.AddWithValue("Fields", fields);
+                command.Parameters.AddWithValue("Where", @where);
+                command.Parameters.AddWithValue("OrderBy", orderBy);
+                command.Parameters.AddWithValue("PageSize", pageSize);
+                command.Parameters.AddWithValue("PageIndex", pageIndex);
+                command.Parameters.Add("TotalCount", SqlDbType.Int).Direction = ParameterDirection.Output;
 
-            var ad = new SqlDataAdapter(command);
-            var ds = new DataSet();
-            ad.Fill(ds);
-            pageCount = (int)command.Parameters["TotalCount"].Value;
-            con.Close();
-            return ds;
+                var ad = new SqlDataAdapter(command);
+                var ds = new DataSet();
+                ad.Fill(ds);
+                pageCount = (int)command.Parameters["TotalCount"].Value;
+                con.Close();
+                return ds;
+            }
         }
     }
 }

@@ -153,19 +153,26 @@ namespace DorreVan
             System.Net.WebRequest request = System.Net.WebRequest.Create(url);
             request.Method = "GET";
             request.ContentType = "text/html";
-            System.Net.WebResponse response = request.GetResponse();
-            System.IO.Stream stream = response.GetResponseStream();
-            System.IO.StreamReader reader = new System.IO.StreamReader(stream, System.Text.Encoding.GetEncoding(encoding));
-            string result = reader.ReadToEnd();
-            reader.Close();
-            response.Close();
-            return result;
+            using (System.Net.WebResponse response = request.GetResponse())
+            {
+                System.IO.Stream stream = response.GetResponseStream();
+                System.IO.StreamReader reader = new System.IO.StreamReader(stream, System.Text.Encoding.GetEncoding(encoding));
+                string result = reader.ReadToEnd();
+                reader.Close();
+                response.Close();
+                return result;
+            }
         }
 
         protected void ButtonOnKeyUp_Click(object sender, EventArgs e)
         {
             string code = this.txtRandomCode.Value;
-            this.imgCheck.Src = string.Equals(code, (string)this.Session["checkCode"], StringComparison.CurrentCultureIgnoreCase) ? "Images/true.png" : "Images/false.png";
+            string checkCode = (string)this.Session["checkCode"];
+            bool checkCodeOk = string.Equals(code, checkCode, StringComparison.CurrentCultureIgnoreCase);
+            // 输入满位数仍不符即作废验证码，须换新图再试
+            if (!checkCodeOk && checkCode != null && code.Length >= checkCode.Length)
+                this.Session.Remove("checkCode");
+            this.imgCheck.Src = checkCodeOk ? "Images/true.png" : "Images/false.png";
             this.imgCheck.Style.Add("display", "inline-block");
         }
     }

@@ -381,8 +381,14 @@ namespace Licensing2
                 // StreamWriter creates the file or overwrites it, using UTF-8 without a byte order
                 // mark.
                 StreamWriter writer = new StreamWriter(path);
-                WriteTo(writer);
-                NPKTc58txyYQTHeeHUD(writer);
+                try
+                {
+                    WriteTo(writer);
+                }
+                finally
+                {
+                    NPKTc58txyYQTHeeHUD(writer);
+                }
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
