@@ -430,20 +430,20 @@ namespace DorreVan
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Backup()
         {
-            Startup.ComponentInitializer.ocx0f6Bz2SpB3();
+            Startup.ComponentInitializer.Initialize();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         static Backup()
         {
-            StaticInitializer.StaticInitializer.kLjw4iIsCLsZtxc4lksN0j();
+            StaticInitializer.StaticInitializer.Initialize();
             System.ComponentModel.LicenseManager.Validate(System.Type.GetTypeFromHandle(GetTypeHandle(33554440)));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string LookupString(int e)
         {
-            return (string)ResourceStrings.StringTable.Sg2rAh8hw6(e);
+            return (string)ResourceStrings.StringTable.GetString(e);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -116,7 +116,7 @@ namespace DorreVan
 
         private static string GetResourceString(int id)
         {
-            return (string)global::ResourceStrings.StringTable.Sg2rAh8hw6(id);
+            return (string)global::ResourceStrings.StringTable.GetString(id);
         }
     }
 }

@@ -73,7 +73,7 @@ namespace DorreVan
 
         private static string LookupString(int id)
         {
-            return (string)ResourceStrings.StringTable.Sg2rAh8hw6(id);
+            return (string)ResourceStrings.StringTable.GetString(id);
         }//*LookupString
     }//*class
 }//*namespace

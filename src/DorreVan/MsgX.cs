@@ -476,7 +476,7 @@ namespace DorreVan
 
 		private static string LookupText(int id)
 		{
-			return (string)ResourceStrings.StringTable.Sg2rAh8hw6(id);
+			return (string)ResourceStrings.StringTable.GetString(id);
 		}
 	}
 }

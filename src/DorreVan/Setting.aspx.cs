@@ -112,7 +112,7 @@ namespace DorreVan
 
         private static string GetResourceString(int id)
         {
-            return (string)StringTable.Sg2rAh8hw6(id);
+            return (string)StringTable.GetString(id);
         }
     }
 }

@@ -242,7 +242,7 @@ namespace DorreVan
 
         internal static string GetLocalizedText(int id)
         {
-            return (string)ResourceStrings.StringTable.Sg2rAh8hw6(id);
+            return (string)ResourceStrings.StringTable.GetString(id);
         }
 
         internal static object GetRowValue(object row, object columnName)

@@ -29,13 +29,13 @@ namespace DorreVan
 
 		static Upld12()
 		{
-			StaticInitializer.StaticInitializer.kLjw4iIsCLsZtxc4lksN0j();
+			StaticInitializer.StaticInitializer.Initialize();
 			LicenseManager.Validate(Type.GetTypeFromHandle(RuntimeTypeResolver.TypeHandleResolver.dck0f6RHwcK0Y(33554453)));
 		}
 
 		public Upld12()
 		{
-			Startup.ComponentInitializer.ocx0f6Bz2SpB3();
+			Startup.ComponentInitializer.Initialize();
 		}
 
 		protected void Page_Load(object sender, EventArgs e)
@@ -618,7 +618,7 @@ namespace DorreVan
 
 		internal static string GetString(int id)
 		{
-			return (string)ResourceStrings.StringTable.Sg2rAh8hw6(id);
+			return (string)ResourceStrings.StringTable.GetString(id);
 		}
 	}
 }

@@ -746,7 +746,7 @@ namespace DorreVan
 
         private static string Str(int id)
         {
-            return (string)ResourceStrings.StringTable.Sg2rAh8hw6(id);
+            return (string)ResourceStrings.StringTable.GetString(id);
         }
     }
 }
