@@ -27,7 +27,6 @@ namespace DorreVan
         protected System.Web.UI.HtmlControls.HtmlGenericControl tips;
         protected System.Web.UI.WebControls.GridView GridViewBackup;
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void Page_Load(object sender, System.EventArgs e)
         {
             System.Data.DataTable dtStaff;
@@ -57,7 +56,6 @@ namespace DorreVan
             ViewState[LookupString(2924)] = GridViewBackup.DataSource;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void ButtonBackup_Click(object sender, System.EventArgs e)
         {
             int iRecords;
@@ -144,7 +142,6 @@ namespace DorreVan
             GridViewBackup.DataBind();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void GridViewBackup_RowCommand(object sender, System.Web.UI.WebControls.GridViewCommandEventArgs e)
         {
             string strFileName, strDate, strPath;
@@ -190,7 +187,6 @@ namespace DorreVan
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void ButtonQuery_Click(object sender, System.EventArgs e)
         {
             string strDateTime1, strDateTime2;
@@ -214,7 +210,6 @@ namespace DorreVan
             ViewState[LookupString(2924)] = GridViewBackup.DataSource;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void ButtonDelete_Click(object sender, System.EventArgs e)
         {
             System.Data.DataTable dt;
@@ -256,7 +251,6 @@ namespace DorreVan
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void GridViewBackup_PageIndexChanging(object sender, System.Web.UI.WebControls.GridViewPageEventArgs e)
         {
             if (e.NewPageIndex < 0 || e.NewPageIndex >= GridViewBackup.PageCount)
@@ -268,7 +262,6 @@ namespace DorreVan
             GridViewBackup.DataBind();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void DropDownListGo_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             System.Web.UI.WebControls.DropDownList go;
@@ -278,7 +271,6 @@ namespace DorreVan
             GridViewBackup.DataBind();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void DropDownListPageSize_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             System.Web.UI.WebControls.DropDownList go;
@@ -288,7 +280,6 @@ namespace DorreVan
             GridViewBackup.DataBind();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void CheckBoxSelectAll_CheckedChanged(object sender, System.EventArgs e)
         {
             System.Web.UI.WebControls.CheckBox cbHeader, cbRow;
@@ -301,7 +292,6 @@ namespace DorreVan
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void CheckBoxSelect_CheckedChanged(object sender, System.EventArgs e)
         {
             System.Web.UI.WebControls.CheckBox header;
@@ -318,7 +308,6 @@ namespace DorreVan
             header.Checked = flag;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void GridViewBackup_DataBound(object sender, System.EventArgs e)
         {
             System.Web.UI.WebControls.DropDownList go, pageSize;
@@ -343,7 +332,6 @@ namespace DorreVan
             pageSize.SelectedValue = GridViewBackup.PageSize.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void GridViewBackup_RowDataBound(object sender, System.Web.UI.WebControls.GridViewRowEventArgs e)
         {
             if (e.Row.RowType != System.Web.UI.WebControls.DataControlRowType.DataRow)
@@ -356,7 +344,6 @@ namespace DorreVan
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private System.Data.DataTable GetBackupTable()
         {
             System.Data.DataTable dtResult;
@@ -413,13 +400,11 @@ namespace DorreVan
             return dataView.ToTable();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool IsRemoteDatabase()
         {
             return (string)new Data().GetDatabaseDirectoryName() != Server.MapPath(LookupString(4190));
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void InitializeControls()
         {
             tips.InnerText = LookupString(4210);
@@ -427,26 +412,22 @@ namespace DorreVan
             textFileName.Value = (string)new Data().GetDatabaseName();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Backup()
         {
             Startup.ComponentInitializer.Initialize();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         static Backup()
         {
             StaticInitializer.StaticInitializer.Initialize();
             System.ComponentModel.LicenseManager.Validate(System.Type.GetTypeFromHandle(GetTypeHandle(33554440)));
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string LookupString(int e)
         {
             return (string)ResourceStrings.StringTable.GetString(e);
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static System.RuntimeTypeHandle GetTypeHandle(int token)
         {
             return RuntimeTypeResolver.TypeHandleResolver.dck0f6RHwcK0Y(token);

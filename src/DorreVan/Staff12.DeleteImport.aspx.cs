@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -13,7 +12,6 @@ namespace DorreVan
 		/// <summary>
 		/// 削除
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected void ButtonDelete_Click(object sender, EventArgs e)
 		{
 			bool blChkOn; int intLoop, intPageIndex, intPageCount;
@@ -62,7 +60,6 @@ namespace DorreVan
 		/// <summary>
 		/// 取込み
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected void ButtonImportStaffOk_Click(object sender, EventArgs e)
 		{
 			int intStaffCount, intRowCount, intNewId, intLoop, intPageIndex, intPageCount;
@@ -205,7 +202,6 @@ namespace DorreVan
 		/// <param name="intNewId">新規登録時のID</param>
 		/// <param name="strMessage">エラー内容</param>
 		/// <returns>[結果]True：正常、False：異常</returns>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool ValidateImportRow(DataRow objRow, int intNewId, out string strMessage)
 		{
 			string strStaffId, strCategoryId, strEditorCategory, strPassword, strSql;

@@ -14,7 +14,6 @@ namespace DorreVan
 {
 	public partial class Staff12 : System.Web.UI.Page
 	{
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected void LinkButtonUpNode_Click(object sender, System.EventArgs e)
 		{
 			TreeNode selectedNode, previousNode;
@@ -59,7 +58,6 @@ namespace DorreVan
 			SelectTreeNode(new Utils().FindNodeByNodeText((string)GetNodeText(selectedNode), TreeViewDepartment.Nodes));
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected void LinkButtonDownNode_Click(object sender, System.EventArgs e)
 		{
 			TreeNode selectedNode, nextNode;
@@ -109,7 +107,6 @@ namespace DorreVan
 			return Convert.ToInt32(GetTreeNodeValue(node), CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void BindChildNodes(int parentId, TreeNode parentNode, System.Data.DataTable table)
 		{
 			System.Data.DataView view = new System.Data.DataView(table);
@@ -145,7 +142,6 @@ namespace DorreVan
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void InitializeTreeView()
 		{
 			DataRow parameterRow = (DataRow)GetRowAt(GetRows((DataTable)GetStateValue(GetViewState(this), GetLocalizedText(9750))), 0);
@@ -163,7 +159,6 @@ namespace DorreVan
 			SetControlEnabled(LinkButtonAddRootNode, false);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private static void EditFilteredRows(object parentId, object table)
 		{
 			new Data().Edit((string)ConcatTwoStrings(GetLocalizedText(15852), parentId));
@@ -188,7 +183,6 @@ namespace DorreVan
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private System.Data.DataTable GetPagedTable(string condition, int pageIndex, out int recordCount)
 		{
 			Data data;

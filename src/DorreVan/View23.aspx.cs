@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Globalization;
-using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
@@ -55,7 +54,6 @@ namespace DorreVan
             LicenseManager.Validate(typeof(View23));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void Page_Load(object sender, EventArgs e)
         {
             if (this.IsPostBack)
@@ -88,7 +86,6 @@ namespace DorreVan
             this.ViewState["dtWage"] = "";
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void DropDownListTemplate_SelectedIndexChanged(object sender, EventArgs e)
         {
             this.ViewState["StaffIdentityX"] = DropDownListTemplate.SelectedItem.Text;
@@ -99,7 +96,6 @@ namespace DorreVan
             this.ViewState["dtWage"] = "";
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void ButtonModify_Click(object sender, EventArgs e)
         {
             DataRow drInfo = ((DataTable)this.ViewState["dtUser"]).Rows[0];
@@ -115,7 +111,6 @@ namespace DorreVan
             UpdatePanelEditUserInfo1.Update();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void ButtonEditUserInfoOk_Click(object sender, EventArgs e)
         {
             string Tels;
@@ -171,7 +166,6 @@ namespace DorreVan
             this.editUserInfoMessage.Style.Add("display", "");
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         bool CheckMobile(string newEntry, string staffKey)
         {
             String mobileExists;
@@ -192,7 +186,6 @@ namespace DorreVan
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         bool CheckEmail(string newEntry, string staffKey)
         {
             string EmailExists;
@@ -218,7 +211,6 @@ namespace DorreVan
             return value == null ? null : value.Replace("'", "''");
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void ButtonQuery_Click(object sender, EventArgs e)
         {
             String year1, month1, year2, month2, condition;
@@ -267,7 +259,6 @@ namespace DorreVan
             this.ViewState["dtWage"] = condition;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void ButtonExportWisTb_Click(object sender, EventArgs e)
         {
             DataTable dtWage;
@@ -308,7 +299,6 @@ namespace DorreVan
             new Data().DataTable2Excel(dt2ex, @"示例单位每月考勤异常汇总表");
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void CheckBoxSelectAll_CheckedChanged(object sender, EventArgs e)
         {
             CheckBox chkAll = (CheckBox)GridViewWisTb.HeaderRow.Cells[0].FindControl("CheckBoxSelectAll");
@@ -318,7 +308,6 @@ namespace DorreVan
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void CheckBoxSelect_CheckedChanged(object sender, EventArgs e)
         {
             CheckBox chkAll = (CheckBox)GridViewWisTb.HeaderRow.Cells[0].FindControl("CheckBoxSelectAll");
@@ -332,7 +321,6 @@ namespace DorreVan
             chkAll.Checked = flag;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void LinkButtonFirst_Click(object sender, EventArgs e)
         {
             int intCurPage;
@@ -350,7 +338,6 @@ namespace DorreVan
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void LinkButtonPrev_Click(object sender, EventArgs e)
         {
             int intCurPage;
@@ -369,7 +356,6 @@ namespace DorreVan
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void LinkButtonNext_Click(object sender, EventArgs e)
         {
             TableCell tc = GridViewWisTb.BottomPagerRow.Cells[0];
@@ -391,7 +377,6 @@ namespace DorreVan
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void LinkButtonLast_Click(object sender, EventArgs e)
         {
             TableCell tc = GridViewWisTb.BottomPagerRow.Cells[0];
@@ -411,7 +396,6 @@ namespace DorreVan
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void DropDownListGo_SelectedIndexChanged(object sender, EventArgs e)
         {
             DataTable dt;
@@ -425,7 +409,6 @@ namespace DorreVan
             SetupPager(TotalCount, intCurPage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void DropDownListPageSize_SelectedIndexChanged(object sender, EventArgs e)
         {
             TableCell tc = GridViewWisTb.BottomPagerRow.Cells[0];
@@ -444,7 +427,6 @@ namespace DorreVan
             SetupPager(TotalCount, intCurPage < TotalCount ? intCurPage : TotalCount - 1);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void GridViewWisTb_RowCreated(object sender, GridViewRowEventArgs e)
         {
             if (e.Row.RowType == DataControlRowType.Pager)
@@ -497,7 +479,6 @@ namespace DorreVan
             cells[7].RowSpan = rowSpan;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void GridViewWisTb_DataBound(object sender, EventArgs e)
         {
             if (GridViewWisTb.BottomPagerRow == null)
@@ -507,7 +488,6 @@ namespace DorreVan
             GridViewWisTb.BottomPagerRow.Visible = true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void GridViewWisTb_RowDataBound(object sender, GridViewRowEventArgs e)
         {
             int[] sumIndexs = new Utils().GetSumIndexArrayInX(DropDownListTemplate.SelectedItem.Text, false);
@@ -567,7 +547,6 @@ namespace DorreVan
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void GridViewWisTb_RowCommand(object sender, GridViewCommandEventArgs e)
         {
             if (LicenseState.Activated())
@@ -619,7 +598,6 @@ namespace DorreVan
             detailWageTable.Style.Add("display", "");
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowUserInfo()
         {
             DataRow doUser = ((DataTable)this.ViewState["dtUser"]).Rows[0];
@@ -632,7 +610,6 @@ namespace DorreVan
             spanDepartment.InnerText = (String)doUser["Department"];
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadTemplates()
         {
             DataTable dt = (DataTable)new Data().Inquiry("select Id, hzrq from Codes where Types=27").Tables[0];
@@ -642,7 +619,6 @@ namespace DorreVan
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private DataTable QueryWagePage(string condition, int curPageIndex, out int TotalCount)
         {
             string DateTable, ym, tables;
@@ -683,7 +659,6 @@ namespace DorreVan
             return data.PagingX(tables, colName, condition, orderBy, intPageSize, curPageIndex, out TotalCount).Tables[0];
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetupPager(int TotalCount, int curPageIndex)
         {
             if (GridViewWisTb.BottomPagerRow == null)
@@ -708,7 +683,6 @@ namespace DorreVan
             ddl.SelectedIndex = curPageIndex;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string CreateDetailWageTableInnerHtml(DataRow drWage)
         {
             string html = "<table>";
