@@ -115,11 +115,11 @@ namespace DorreVan
 				objData = new Data();
 				if(string.Equals(strExtension, (string)GetLocalizedText(14074), StringComparison.CurrentCultureIgnoreCase))
 				{
-					objDataTable = (DataTable)ReadCsvTable(objData, strFileName);
+					objDataTable = objData.Csv2DataTable(strFileName);
 				}
 				else
 				{
-					objDataTable = (DataTable)ReadExcelTable(objData, strFileName);
+					objDataTable = objData.Excel2DataTable(strFileName);
 				}
 
 				intRowCount = objDataTable.Rows.Count;

@@ -236,7 +236,7 @@ namespace DorreVan
 
             DataTable table = (DataTable)new Data().Inquiry("SELECT COUNT(Name) AS Count FROM Staff").Tables[0];
 
-            InvokeHelper(node.Value, table);
+            EditFilteredRows(node.Value, table);
 
             TreeNode parent = node.Parent;
 

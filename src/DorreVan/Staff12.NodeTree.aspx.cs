@@ -22,40 +22,33 @@ namespace DorreVan
 			string userDepartment;
 			Data data;
 			object selectedOrder, previousOrder;
-			string selectedCommand, previousCommand;
-			object[] selectedParts, previousParts;
 
-			selectedNode = (TreeNode)GetSelectedNode(TreeViewDepartment);
-			previousNode = new Utils().FindPreviousNode(selectedNode, (TreeNodeCollection)(GetTreeNodeParent(selectedNode) == null ? TreeViewDepartment.Nodes : GetTreeNodeChildren(GetTreeNodeParent(selectedNode))));
+			selectedNode = TreeViewDepartment.SelectedNode;
+			previousNode = new Utils().FindPreviousNode(selectedNode, selectedNode.Parent == null ? TreeViewDepartment.Nodes : selectedNode.Parent.ChildNodes);
 			if (previousNode == null)
 				return;
 
-			parameterRow = (DataRow)GetRowAt(GetRows((DataTable)GetStateValue(GetViewState(this), GetLocalizedText(9750))), 0);
-			userLevel = (int)GetRowValue(parameterRow, GetLocalizedText(2902));
-			userDepartment = (string)GetRowValue(parameterRow, GetLocalizedText(4902));
-			if (userLevel == 2 && AreStringsEqual(GetNodeText(selectedNode), userDepartment))
+			parameterRow = ((DataTable)ViewState[GetLocalizedText(9750)]).Rows[0];
+			userLevel = (int)parameterRow[GetLocalizedText(2902)];
+			userDepartment = (string)parameterRow[GetLocalizedText(4902)];
+			if (userLevel == 2 && selectedNode.Text == userDepartment)
 			{
 				new Utils().ResettingTreeView(UpdatePanelMain);
-				new Utils().WebMessageBox2(UpdatePanelMain, (string)GetLocalizedText(15604));
+				new Utils().WebMessageBox2(UpdatePanelMain, GetLocalizedText(15604));
 				return;
 			}
 
 			data = new Data();
-			selectedOrder = GetDataRowItem(GetRowAt(GetRows(GetTableAt(GetTables(RunInquiry(data, ConcatTwoStrings(GetLocalizedText(15642), GetNodeId(selectedNode)))), 0)), 0), 0);
-			previousOrder = GetDataRowItem(GetRowAt(GetRows(GetTableAt(GetTables(RunInquiry(data, ConcatTwoStrings(GetLocalizedText(15642), GetNodeId(previousNode)))), 0)), 0), 0);
+			selectedOrder = data.Inquiry(GetLocalizedText(15642) + GetNodeId(selectedNode)).Tables[0].Rows[0][0];
+			previousOrder = data.Inquiry(GetLocalizedText(15642) + GetNodeId(previousNode)).Tables[0].Rows[0][0];
 
-			selectedParts = new object[4] { GetLocalizedText(15728), previousOrder, GetLocalizedText(12742), GetNodeId(selectedNode) };
-			selectedCommand = (string)ConcatObjectArray(selectedParts);
-			EditData(data, selectedCommand);
+			data.Edit(string.Concat(new object[] { GetLocalizedText(15728), previousOrder, GetLocalizedText(12742), GetNodeId(selectedNode) }));
+			data.Edit(string.Concat(new object[] { GetLocalizedText(15728), selectedOrder, GetLocalizedText(12742), GetNodeId(previousNode) }));
 
-			previousParts = new object[4] { GetLocalizedText(15728), selectedOrder, GetLocalizedText(12742), GetNodeId(previousNode) };
-			previousCommand = (string)ConcatObjectArray(previousParts);
-			EditData(data, previousCommand);
-
-			ClearTreeNodes(TreeViewDepartment.Nodes);
-			BindChildNodes(0, null, (DataTable)GetTableAt(GetTables(RunInquiry(data, GetLocalizedText(10392))), 0));
-			ExpandAllTreeNodes(TreeViewDepartment);
-			SelectTreeNode(new Utils().FindNodeByNodeText((string)GetNodeText(selectedNode), TreeViewDepartment.Nodes));
+			TreeViewDepartment.Nodes.Clear();
+			BindChildNodes(0, null, data.Inquiry(GetLocalizedText(10392)).Tables[0]);
+			TreeViewDepartment.ExpandAll();
+			new Utils().FindNodeByNodeText(selectedNode.Text, TreeViewDepartment.Nodes).Select();
 		}
 
 		protected void LinkButtonDownNode_Click(object sender, System.EventArgs e)
@@ -66,120 +59,87 @@ namespace DorreVan
 			string userDepartment;
 			Data data;
 			object selectedOrder, nextOrder;
-			string selectedCommand, nextCommand;
-			object[] selectedParts, nextParts;
 
-			selectedNode = (TreeNode)GetSelectedNode(TreeViewDepartment);
-			nextNode = new Utils().FindNextNode(selectedNode, (TreeNodeCollection)(GetTreeNodeParent(selectedNode) == null ? TreeViewDepartment.Nodes : GetTreeNodeChildren(GetTreeNodeParent(selectedNode))));
+			selectedNode = TreeViewDepartment.SelectedNode;
+			nextNode = new Utils().FindNextNode(selectedNode, selectedNode.Parent == null ? TreeViewDepartment.Nodes : selectedNode.Parent.ChildNodes);
 			if (nextNode == null)
 				return;
 
-			parameterRow = (DataRow)GetRowAt(GetRows((DataTable)GetStateValue(GetViewState(this), GetLocalizedText(9750))), 0);
-			userLevel = (int)GetRowValue(parameterRow, GetLocalizedText(2902));
-			userDepartment = (string)GetRowValue(parameterRow, GetLocalizedText(4902));
-			if (userLevel == 2 && AreStringsEqual(GetNodeText(selectedNode), userDepartment))
+			parameterRow = ((DataTable)ViewState[GetLocalizedText(9750)]).Rows[0];
+			userLevel = (int)parameterRow[GetLocalizedText(2902)];
+			userDepartment = (string)parameterRow[GetLocalizedText(4902)];
+			if (userLevel == 2 && selectedNode.Text == userDepartment)
 			{
 				new Utils().ResettingTreeView(UpdatePanelMain);
-				new Utils().WebMessageBox2(UpdatePanelMain, (string)GetLocalizedText(15794));
+				new Utils().WebMessageBox2(UpdatePanelMain, GetLocalizedText(15794));
 				return;
 			}
 
 			data = new Data();
-			selectedOrder = GetDataRowItem(GetRowAt(GetRows(GetTableAt(GetTables(RunInquiry(data, ConcatTwoStrings(GetLocalizedText(15642), GetNodeId(selectedNode)))), 0)), 0), 0);
-			nextOrder = GetDataRowItem(GetRowAt(GetRows(GetTableAt(GetTables(RunInquiry(data, ConcatTwoStrings(GetLocalizedText(15642), GetNodeId(nextNode)))), 0)), 0), 0);
+			selectedOrder = data.Inquiry(GetLocalizedText(15642) + GetNodeId(selectedNode)).Tables[0].Rows[0][0];
+			nextOrder = data.Inquiry(GetLocalizedText(15642) + GetNodeId(nextNode)).Tables[0].Rows[0][0];
 
-			selectedParts = new object[4] { GetLocalizedText(15728), nextOrder, GetLocalizedText(12742), GetNodeId(selectedNode) };
-			selectedCommand = (string)ConcatObjectArray(selectedParts);
-			EditData(data, selectedCommand);
+			data.Edit(string.Concat(new object[] { GetLocalizedText(15728), nextOrder, GetLocalizedText(12742), GetNodeId(selectedNode) }));
+			data.Edit(string.Concat(new object[] { GetLocalizedText(15728), selectedOrder, GetLocalizedText(12742), GetNodeId(nextNode) }));
 
-			nextParts = new object[4] { GetLocalizedText(15728), selectedOrder, GetLocalizedText(12742), GetNodeId(nextNode) };
-			nextCommand = (string)ConcatObjectArray(nextParts);
-			EditData(data, nextCommand);
-
-			ClearTreeNodes(TreeViewDepartment.Nodes);
-			BindChildNodes(0, null, (DataTable)GetTableAt(GetTables(RunInquiry(data, GetLocalizedText(10392))), 0));
-			ExpandAllTreeNodes(TreeViewDepartment);
-			SelectTreeNode(new Utils().FindNodeByNodeText((string)GetNodeText(selectedNode), TreeViewDepartment.Nodes));
+			TreeViewDepartment.Nodes.Clear();
+			BindChildNodes(0, null, data.Inquiry(GetLocalizedText(10392)).Tables[0]);
+			TreeViewDepartment.ExpandAll();
+			new Utils().FindNodeByNodeText(selectedNode.Text, TreeViewDepartment.Nodes).Select();
 		}
 
 		private string GetNodeId(TreeNode node)
 		{
-			return Convert.ToInt32(GetTreeNodeValue(node), CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
+			return Convert.ToInt32(node.Value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
 		}
 
 		private void BindChildNodes(int parentId, TreeNode parentNode, System.Data.DataTable table)
 		{
 			System.Data.DataView view = new System.Data.DataView(table);
-			SetDataViewFilter(view, ConcatObjects(GetLocalizedText(2222), (object)parentId));
-			System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetDataViewEnumerator(view);
-			try
+			view.RowFilter = GetLocalizedText(2222) + parentId;
+			foreach (System.Data.DataRowView rowView in view)
 			{
-				while (MoveEnumeratorNext(enumerator))
+				TreeNode childNode = new TreeNode();
+				childNode.Text = (string)rowView[GetLocalizedText(15832)];
+				childNode.Value = rowView[GetLocalizedText(2214)].ToString();
+				if (parentNode != null)
 				{
-					System.Data.DataRowView rowView = (System.Data.DataRowView)GetEnumeratorCurrent(enumerator);
-					TreeNode childNode = new TreeNode();
-					SetTreeNodeText(childNode, (string)GetDataRowViewValue(rowView, GetLocalizedText(15832)));
-					SetTreeNodeValue(childNode, GetDataRowViewValue(rowView, GetLocalizedText(2214)).ToString());
-					if (parentNode != null)
-					{
-						AddTreeNode(GetTreeNodeChildren(parentNode), childNode);
-					}
-					else
-					{
-						AddTreeNode(TreeViewDepartment.Nodes, childNode);
-					}
+					parentNode.ChildNodes.Add(childNode);
+				}
+				else
+				{
+					TreeViewDepartment.Nodes.Add(childNode);
+				}
 
-					BindChildNodes((int)GetDataRowViewValue(rowView, GetLocalizedText(2214)), childNode, table);
-				}
-			}
-			finally
-			{
-				System.IDisposable disposable = (object)enumerator as System.IDisposable;
-				if (disposable != null)
-				{
-					DisposeObject(disposable);
-				}
+				BindChildNodes((int)rowView[GetLocalizedText(2214)], childNode, table);
 			}
 		}
 
 		private void InitializeTreeView()
 		{
-			DataRow parameterRow = (DataRow)GetRowAt(GetRows((DataTable)GetStateValue(GetViewState(this), GetLocalizedText(9750))), 0);
-			int userLevel = (int)GetRowValue(parameterRow, GetLocalizedText(2902));
+			DataRow parameterRow = ((DataTable)ViewState[GetLocalizedText(9750)]).Rows[0];
+			int userLevel = (int)parameterRow[GetLocalizedText(2902)];
 			string userDepartment;
 			if (userLevel == 1)
 			{
-				SelectTreeNode(GetTreeNodeAt(TreeViewDepartment.Nodes, 0));
+				TreeViewDepartment.Nodes[0].Select();
 				return;
 			}
 
-			userDepartment = (string)GetRowValue(parameterRow, GetLocalizedText(4902));
-			SelectTreeNode(new Utils().FindNodeByNodeText(userDepartment, TreeViewDepartment.Nodes));
-			SetLinkClientClick(LinkButtonAddRootNode, "");
-			SetControlEnabled(LinkButtonAddRootNode, false);
+			userDepartment = (string)parameterRow[GetLocalizedText(4902)];
+			new Utils().FindNodeByNodeText(userDepartment, TreeViewDepartment.Nodes).Select();
+			LinkButtonAddRootNode.OnClientClick = "";
+			LinkButtonAddRootNode.Enabled = false;
 		}
 
-		private static void EditFilteredRows(object parentId, object table)
+		private static void EditFilteredRows(string parentId, System.Data.DataTable table)
 		{
-			new Data().Edit((string)ConcatTwoStrings(GetLocalizedText(15852), parentId));
-			System.Data.DataView view = new System.Data.DataView((System.Data.DataTable)table);
-			SetDataViewFilter(view, ConcatTwoStrings(GetLocalizedText(2222), parentId));
-			System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetDataViewEnumerator(view);
-			try
+			new Data().Edit(GetLocalizedText(15852) + parentId);
+			System.Data.DataView view = new System.Data.DataView(table);
+			view.RowFilter = GetLocalizedText(2222) + parentId;
+			foreach (System.Data.DataRowView rowView in view)
 			{
-				while (MoveEnumeratorNext(enumerator))
-				{
-					System.Data.DataRowView rowView = (System.Data.DataRowView)GetEnumeratorCurrent(enumerator);
-					InvokeHelper(GetDataRowViewValue(rowView, GetLocalizedText(2214)).ToString(), table);
-				}
-			}
-			finally
-			{
-				System.IDisposable disposable = (object)enumerator as System.IDisposable;
-				if (disposable != null)
-				{
-					DisposeObject(disposable);
-				}
+				EditFilteredRows(rowView[GetLocalizedText(2214)].ToString(), table);
 			}
 		}
 
@@ -191,27 +151,27 @@ namespace DorreVan
 			List<string> categories;
 			int i, pageSize;
 			data = new Data();
-			departmentTable = (System.Data.DataTable)GetTableAt(GetTables(RunInquiry(data, GetLocalizedText(10392))), 0);
-			departmentName = (string)GetNodeText(GetSelectedNode(TreeViewDepartment));
+			departmentTable = data.Inquiry(GetLocalizedText(10392)).Tables[0];
+			departmentName = TreeViewDepartment.SelectedNode.Text;
 			categories = new Utils().GetCategoryList(departmentName, departmentTable);
-			if (AreStringsEqual(condition, ""))
+			if (condition == "")
 			{
-				condition = (string)GetLocalizedText(10484);
+				condition = GetLocalizedText(10484);
 			}
 			else
 			{
-				condition = (string)ConcatTwoStrings(condition, GetLocalizedText(15924));
+				condition = condition + GetLocalizedText(15924);
 			}
 
-			for (i = 0; i < GetListCount(categories) - 1; i++)
+			for (i = 0; i < categories.Count - 1; i++)
 			{
-				condition = (string)ConcatThreeStrings(condition, categories[i], GetLocalizedText(5670));
+				condition = condition + categories[i] + GetLocalizedText(5670);
 			}
 
-			condition = (string)ConcatThreeStrings(condition, categories[GetListCount(categories) - 1], GetLocalizedText(1782));
-			pageSize = GetGridPageSize(GridViewStaff);
+			condition = condition + categories[categories.Count - 1] + GetLocalizedText(1782);
+			pageSize = GridViewStaff.PageSize;
 
-			return (System.Data.DataTable)GetTableAt(GetTables(data.PagingX((string)GetLocalizedText(13132), (string)GetLocalizedText(10660), condition, (string)GetLocalizedText(13220), pageSize, pageIndex, out recordCount)), 0);
+			return data.PagingX(GetLocalizedText(13132), GetLocalizedText(10660), condition, GetLocalizedText(13220), pageSize, pageIndex, out recordCount).Tables[0];
 		}
 	}
 }
