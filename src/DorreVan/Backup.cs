@@ -98,7 +98,7 @@ namespace DorreVan
                 }
             }
             bOracleFlag = IsRemoteDatabase();
-            strName = ((string)textFileName.Value).Trim();
+            strName = textFileName.Value.Trim();
             if (!bOracleFlag)
             {
                 if (strName == "" || strName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || GetBackupTable().Select(LookupString(3076) + strName + LookupString(228)).Length == 1)
@@ -116,11 +116,11 @@ namespace DorreVan
                 strFileName = Server.MapPath(LookupString(3142) + strName + LookupString(3166));
             }
             objData = new Data();
-            objData.Edit(string.Concat(new string[] { LookupString(3178), EscapeSqlLiteral((string)objData.GetDatabaseName()), LookupString(3214), EscapeSqlLiteral(strFileName), LookupString(228) }));
+            objData.Edit(string.Concat(new string[] { LookupString(3178), EscapeSqlLiteral(objData.GetDatabaseName()), LookupString(3214), EscapeSqlLiteral(strFileName), LookupString(228) }));
             dRow = ((System.Data.DataTable)ViewState[LookupString(2924)]).NewRow();
             if (bOracleFlag)
             {
-                dt = ((DataSet)objData.Inquiry(LookupString(3242) + EscapeSqlLiteral(strFileName) + LookupString(228))).Tables[0];
+                dt = objData.Inquiry(LookupString(3242) + EscapeSqlLiteral(strFileName) + LookupString(228)).Tables[0];
                 drLast = dt.Rows[dt.Rows.Count - 1];
                 dRow.BeginEdit();
                 dRow[LookupString(3310)] = drLast[LookupString(3330)];
@@ -167,14 +167,14 @@ namespace DorreVan
             objData = new Data();
             strSqlArray = new string[5];
             strSqlArray[0] = LookupString(3488);
-            strSqlArray[1] = EscapeSqlLiteral((string)objData.GetDatabaseName());
+            strSqlArray[1] = EscapeSqlLiteral(objData.GetDatabaseName());
             strSqlArray[2] = LookupString(3548);
             strSqlArray[3] = EscapeSqlLiteral(strPath);
             strSqlArray[4] = LookupString(3580);
             strSql = string.Concat(strSqlArray);
             if (bOracleFlag)
             {
-                strSql = strSql + LookupString(3612) + EscapeSqlLiteral(Convert.ToString(((DataSet)objData.Inquiry(LookupString(3242) + EscapeSqlLiteral(strPath) + LookupString(228))).Tables[0].Select(LookupString(3634) + strDate + LookupString(228))[0][LookupString(3676)]));
+                strSql = strSql + LookupString(3612) + EscapeSqlLiteral(Convert.ToString(objData.Inquiry(LookupString(3242) + EscapeSqlLiteral(strPath) + LookupString(228)).Tables[0].Select(LookupString(3634) + strDate + LookupString(228))[0][LookupString(3676)]));
             }
             try
             {
@@ -362,7 +362,7 @@ namespace DorreVan
                 objData = new Data();
                 try
                 {
-                    System.Data.DataTable tableBackupList = ((DataSet)objData.Inquiry(LookupString(3242) + EscapeSqlLiteral((string)objData.GetDatabaseName()) + LookupString(4102))).Tables[0];
+                    System.Data.DataTable tableBackupList = objData.Inquiry(LookupString(3242) + EscapeSqlLiteral(objData.GetDatabaseName()) + LookupString(4102)).Tables[0];
                     for (int i = 0; i < tableBackupList.Rows.Count; i++)
                     {
                         System.Data.DataRow dr1 = tableBackupList.Rows[i];
@@ -402,14 +402,14 @@ namespace DorreVan
 
         private bool IsRemoteDatabase()
         {
-            return (string)new Data().GetDatabaseDirectoryName() != Server.MapPath(LookupString(4190));
+            return new Data().GetDatabaseDirectoryName() != Server.MapPath(LookupString(4190));
         }
 
         private void InitializeControls()
         {
             tips.InnerText = LookupString(4210);
             textFileName.Attributes.Add(LookupString(4316), LookupString(4336));
-            textFileName.Value = (string)new Data().GetDatabaseName();
+            textFileName.Value = new Data().GetDatabaseName();
         }
 
         public Backup()

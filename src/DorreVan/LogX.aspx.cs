@@ -38,7 +38,7 @@ namespace DorreVan
             ButtonSetLoginAddr.Visible = level == LookupString(4926);
 
             ViewState[LookupString(9750)] = dt;
-            ViewState["Email"] = (string)((DataSet)new Data().Inquiry(LookupString(9806))).Tables[0].Rows[0]["cDefine30"];
+            ViewState["Email"] = (string)new Data().Inquiry(LookupString(9806)).Tables[0].Rows[0]["cDefine30"];
 
             int count;
             GridViewLog.DataSource = PagingX("", 0, out count);

@@ -13,7 +13,7 @@ namespace DorreVan
         {
             setLoginAddrMessage.Style.Add("color", "#4F8C7C");
 
-            textLoginAddr.Value = (string)((DataSet)new Data().Inquiry(LookupString(9806))).Tables[0].Rows[0][0];
+            textLoginAddr.Value = (string)new Data().Inquiry(LookupString(9806)).Tables[0].Rows[0][0];
         }//*ButtonSetLoginAddr_Click
     }//*class
 }//*namespace

@@ -19,7 +19,7 @@ namespace DorreVan
             int level = (int)staffRow[LookupString(2902)];
 
             Data data = new Data();
-            string loginAddr = ((string)((DataSet)data.Inquiry(LookupString(9806))).Tables[0].Rows[0]["cDefine30"]).Replace("'", "''");
+            string loginAddr = ((string)data.Inquiry(LookupString(9806)).Tables[0].Rows[0]["cDefine30"]).Replace("'", "''");
 
             string allNodes = LookupString(4856);
             string ownNode = LookupString(4926);
@@ -45,7 +45,7 @@ namespace DorreVan
                     break;
 
                 case 2:
-                    DataTable categoryTable = ((DataSet)data.Inquiry(LookupString(10392))).Tables[0];
+                    DataTable categoryTable = data.Inquiry(LookupString(10392)).Tables[0];
                     List<string> categoryList = new Utils().GetCategoryList(categoryKey, categoryTable);
 
                     e = e + LookupString(10484);

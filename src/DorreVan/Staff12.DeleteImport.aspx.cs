@@ -23,11 +23,11 @@ namespace DorreVan
 			blChkOn = false;
 			for(intLoop = 0; intLoop < GridViewStaff.Rows.Count; intLoop++)
 			{
-				objCheckBox = (CheckBox)GridViewStaff.Rows[intLoop].Cells[0].FindControl((string)GetLocalizedText(3894));
+				objCheckBox = (CheckBox)GridViewStaff.Rows[intLoop].Cells[0].FindControl(GetLocalizedText(3894));
 				if(objCheckBox.Checked)
 				{
 					blChkOn = true;
-					strID = GridViewStaff.DataKeys[intLoop][(string)GetLocalizedText(2214)].ToString();
+					strID = GridViewStaff.DataKeys[intLoop][GetLocalizedText(2214)].ToString();
 					if(strID != "")
 					{
 						new Data().Edit(GetLocalizedText(13970) + SqlText(strID) + GetLocalizedText(12498));
@@ -39,7 +39,7 @@ namespace DorreVan
 			if(blChkOn == false)
 			{
 				new Utils().ResettingTreeView(UpdatePanelMain);
-				new Utils().WebMessageBox2(UpdatePanelMain, (string)GetLocalizedText(3926));
+				new Utils().WebMessageBox2(UpdatePanelMain, GetLocalizedText(3926));
 				return;
 			}
 
@@ -47,9 +47,9 @@ namespace DorreVan
 			intPageIndex = 0;
 			if(GridViewStaff.BottomPagerRow != null)
 			{
-				intPageIndex = ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl((string)GetLocalizedText(3950))).SelectedIndex;
+				intPageIndex = ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl(GetLocalizedText(3950))).SelectedIndex;
 			}
-			GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], intPageIndex, out intPageCount);
+			GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intPageIndex, out intPageCount);
 			GridViewStaff.DataBind();
 			PopulateRowDropDowns(intPageCount, intPageIndex < intPageCount ? intPageIndex : intPageCount - 1);
 
@@ -99,7 +99,7 @@ namespace DorreVan
 			//_/_/_/_/_/ ファイル選択チェック
 			if(FileUploadStaff.HasFile == false)
 			{
-				new Utils().WebMessageBox2(UpdatePanelMain, (string)GetLocalizedText(14032));
+				new Utils().WebMessageBox2(UpdatePanelMain, GetLocalizedText(14032));
 				return;
 			}
 			strExtension = Path.GetExtension(FileUploadStaff.FileName);
@@ -113,7 +113,7 @@ namespace DorreVan
 				if(File.Exists(strFileName)) File.Delete(strFileName);
 				FileUploadStaff.SaveAs(strFileName);
 				objData = new Data();
-				if(string.Equals(strExtension, (string)GetLocalizedText(14074), StringComparison.CurrentCultureIgnoreCase))
+				if(string.Equals(strExtension, GetLocalizedText(14074), StringComparison.CurrentCultureIgnoreCase))
 				{
 					objDataTable = objData.Csv2DataTable(strFileName);
 				}
@@ -125,12 +125,12 @@ namespace DorreVan
 				intRowCount = objDataTable.Rows.Count;
 				if(intRowCount == 0)
 				{
-					new Utils().WebMessageBox2(UpdatePanelMain, (string)GetLocalizedText(14086));
+					new Utils().WebMessageBox2(UpdatePanelMain, GetLocalizedText(14086));
 					return;
 				}
 
 				//_/_/_/_/_/ 新規ID
-				objDataTableMax = objData.Inquiry((string)GetLocalizedText(13582)).Tables[0];
+				objDataTableMax = objData.Inquiry(GetLocalizedText(13582)).Tables[0];
 				if(objDataTableMax.Rows[0][0].ToString() == "")
 				{
 					intNewId = 1;
@@ -185,9 +185,9 @@ namespace DorreVan
 			intPageIndex = 0;
 			if(GridViewStaff.BottomPagerRow != null)
 			{
-				intPageIndex = ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl((string)GetLocalizedText(3950))).SelectedIndex;
+				intPageIndex = ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl(GetLocalizedText(3950))).SelectedIndex;
 			}
-			GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], intPageIndex, out intPageCount);
+			GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intPageIndex, out intPageCount);
 			GridViewStaff.DataBind();
 			PopulateRowDropDowns(intPageCount, intPageIndex);
 
@@ -213,15 +213,15 @@ namespace DorreVan
 			#region 処理(Action)
 
 			//_/_/_/_/_/ 必須チェック
-			strStaffId = objRow[(string)GetLocalizedText(14178)].ToString();
+			strStaffId = objRow[GetLocalizedText(14178)].ToString();
 			if(strStaffId == "")
 			{
-				strMessage = (string)GetLocalizedText(14198);
+				strMessage = GetLocalizedText(14198);
 				return false;
 			}
 
 			//_/_/_/_/_/ カテゴリー存在チェック
-			strCategoryId = objRow[(string)GetLocalizedText(14214)].ToString();
+			strCategoryId = objRow[GetLocalizedText(14214)].ToString();
 			objData = new Data();
 			if(objData.Inquiry(GetLocalizedText(14232) + SqlText(strCategoryId) + GetLocalizedText(228)).Tables[0].Rows.Count == 0)
 			{
@@ -230,10 +230,10 @@ namespace DorreVan
 			}
 
 			//_/_/_/_/_/ 権限チェック
-			objBaseRow = ((DataTable)ViewState[(string)GetLocalizedText(9750)]).Rows[0];
-			strEditorCategory = (string)objBaseRow[(string)GetLocalizedText(4902)];
-			intAuthority = (int)objBaseRow[(string)GetLocalizedText(2902)];
-			objEditorTable = objData.Inquiry((string)GetLocalizedText(10392)).Tables[0];
+			objBaseRow = ((DataTable)ViewState[GetLocalizedText(9750)]).Rows[0];
+			strEditorCategory = (string)objBaseRow[GetLocalizedText(4902)];
+			intAuthority = (int)objBaseRow[GetLocalizedText(2902)];
+			objEditorTable = objData.Inquiry(GetLocalizedText(10392)).Tables[0];
 			if(intAuthority == 2 && new Utils().CategoryIsInEditorCategory(strCategoryId, strEditorCategory, objEditorTable) == false)
 			{
 				strMessage = GetLocalizedText(14334) + strCategoryId + GetLocalizedText(14346);
@@ -243,12 +243,12 @@ namespace DorreVan
 			if(objData.Inquiry(GetLocalizedText(14358) + SqlText(strStaffId) + GetLocalizedText(228)).Tables[0].Rows.Count == 1)
 			{
 				//_/_/_/_/_/ 更新
-				strSql = string.Concat(GetLocalizedText(14442), SqlText(objRow[(string)GetLocalizedText(2440)]));
+				strSql = string.Concat(GetLocalizedText(14442), SqlText(objRow[GetLocalizedText(2440)]));
 				strSql = strSql + GetLocalizedText(14504) + SqlText(strCategoryId);
-				strSql = strSql + GetLocalizedText(14542) + SqlText(objRow[(string)GetLocalizedText(14566)]);
-				strSql = strSql + GetLocalizedText(14574) + SqlText(objRow[(string)GetLocalizedText(14604)]);
-				strSql = strSql + GetLocalizedText(14612) + SqlText(objRow[(string)GetLocalizedText(14640)]);
-				strPassword = objRow[(string)GetLocalizedText(14654)].ToString();
+				strSql = strSql + GetLocalizedText(14542) + SqlText(objRow[GetLocalizedText(14566)]);
+				strSql = strSql + GetLocalizedText(14574) + SqlText(objRow[GetLocalizedText(14604)]);
+				strSql = strSql + GetLocalizedText(14612) + SqlText(objRow[GetLocalizedText(14640)]);
+				strPassword = objRow[GetLocalizedText(14654)].ToString();
 				if(strPassword != "")
 				{
 					strSql = strSql + GetLocalizedText(14662) + new Utils().Hmacsha1Encrypt(strPassword);
@@ -260,12 +260,12 @@ namespace DorreVan
 				//_/_/_/_/_/ 登録
 				strSql = string.Concat(GetLocalizedText(13636), intNewId);
 				strSql = strSql + GetLocalizedText(5660) + SqlText(strStaffId);
-				strSql = strSql + GetLocalizedText(5670) + SqlText(objRow[(string)GetLocalizedText(2440)]);
+				strSql = strSql + GetLocalizedText(5670) + SqlText(objRow[GetLocalizedText(2440)]);
 				strSql = strSql + GetLocalizedText(5670) + SqlText(strCategoryId);
-				strSql = strSql + GetLocalizedText(5670) + SqlText(objRow[(string)GetLocalizedText(14566)]);
-				strSql = strSql + GetLocalizedText(5670) + SqlText(objRow[(string)GetLocalizedText(14604)]);
-				strSql = strSql + GetLocalizedText(5670) + SqlText(objRow[(string)GetLocalizedText(14640)]);
-				strSql = strSql + GetLocalizedText(5670) + new Utils().Hmacsha1Encrypt(objRow[(string)GetLocalizedText(14654)].ToString());
+				strSql = strSql + GetLocalizedText(5670) + SqlText(objRow[GetLocalizedText(14566)]);
+				strSql = strSql + GetLocalizedText(5670) + SqlText(objRow[GetLocalizedText(14604)]);
+				strSql = strSql + GetLocalizedText(5670) + SqlText(objRow[GetLocalizedText(14640)]);
+				strSql = strSql + GetLocalizedText(5670) + new Utils().Hmacsha1Encrypt(objRow[GetLocalizedText(14654)].ToString());
 				strSql = strSql + GetLocalizedText(13950);
 			}
 			objData.Edit(strSql);

@@ -30,7 +30,7 @@ namespace DorreVan
 
                 int intRowCount;
 
-                DataTable dataTable = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], intIndex, out intRowCount);
+                DataTable dataTable = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intRowCount);
 
                 DataTable myDataTable = dataTable.Clone();
 
@@ -42,11 +42,11 @@ namespace DorreVan
                     {
                         blSelected = true;
 
-                        String strStaffNo = GridViewStaff.DataKeys[i][(string)GetLocalizedText(2214)].ToString();
+                        String strStaffNo = GridViewStaff.DataKeys[i][GetLocalizedText(2214)].ToString();
 
                         if (strStaffNo != "")
                         {
-                            myDataTable.ImportRow(dataTable.Select((string)GetLocalizedText(10220) + strStaffNo)[0]);
+                            myDataTable.ImportRow(dataTable.Select(GetLocalizedText(10220) + strStaffNo)[0]);
                         }
                     }
                 }
@@ -78,15 +78,15 @@ namespace DorreVan
         {
             DataKey dataKey = GridViewStaff.DataKeys[e.NewEditIndex];
 
-            int intRowLevel = (int)dataKey[(string)GetLocalizedText(2214)];
+            int intRowLevel = (int)dataKey[GetLocalizedText(2214)];
 
-            int intRowType = (int)dataKey[(string)GetLocalizedText(2902)];
+            int intRowType = (int)dataKey[GetLocalizedText(2902)];
 
-            DataRow dataRow = ((DataTable)ViewState[(string)GetLocalizedText(9750)]).Rows[0];
+            DataRow dataRow = ((DataTable)ViewState[GetLocalizedText(9750)]).Rows[0];
 
-            int intUserLevel = (int)dataRow[(string)GetLocalizedText(2214)];
+            int intUserLevel = (int)dataRow[GetLocalizedText(2214)];
 
-            int intUserType = (int)dataRow[(string)GetLocalizedText(2902)];
+            int intUserType = (int)dataRow[GetLocalizedText(2902)];
 
             if (intRowType > intUserType || intUserLevel == 1 || intUserLevel == intRowLevel)
             {
@@ -96,7 +96,7 @@ namespace DorreVan
 
                 int intRowCount;
 
-                GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], intIndex, out intRowCount);
+                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intRowCount);
 
                 GridViewStaff.DataBind();
 
@@ -106,11 +106,11 @@ namespace DorreVan
 
                 if (intUserLevel == intRowLevel)
                 {
-                    ((TextBox)tableCellCollection[5].FindControl((string)GetLocalizedText(13918))).Enabled = false;
+                    ((TextBox)tableCellCollection[5].FindControl(GetLocalizedText(13918))).Enabled = false;
 
                     if (intRowType == 2)
                     {
-                        ((DropDownList)tableCellCollection[4].FindControl((string)GetLocalizedText(13870))).Enabled = false;
+                        ((DropDownList)tableCellCollection[4].FindControl(GetLocalizedText(13870))).Enabled = false;
                     }
                 }
             }
@@ -118,7 +118,7 @@ namespace DorreVan
             {
                 new Utils().ResettingTreeView(UpdatePanelMain);
 
-                new Utils().WebMessageBox2(UpdatePanelMain, (string)GetLocalizedText(14762));
+                new Utils().WebMessageBox2(UpdatePanelMain, GetLocalizedText(14762));
 
                 e.Cancel = true;
             }
@@ -126,7 +126,7 @@ namespace DorreVan
 
         protected void GridViewStaff_RowUpdating(object sender, GridViewUpdateEventArgs e)
         {
-            String strRowKey = GridViewStaff.DataKeys[e.RowIndex][(string)GetLocalizedText(2214)].ToString();
+            String strRowKey = GridViewStaff.DataKeys[e.RowIndex][GetLocalizedText(2214)].ToString();
 
             TableCellCollection tableCellCollection = GridViewStaff.Rows[e.RowIndex].Cells;
 
@@ -151,26 +151,26 @@ namespace DorreVan
                 return;
             }
 
-            String strPassword = ((TextBox)tableCellCollection[8].FindControl((string)GetLocalizedText(13918))).Text;
+            String strPassword = ((TextBox)tableCellCollection[8].FindControl(GetLocalizedText(13918))).Text;
 
-            String strSQL = (string)GetLocalizedText(14812) + QuoteSqlText(strName);
+            String strSQL = GetLocalizedText(14812) + QuoteSqlText(strName);
 
-            strSQL += (string)GetLocalizedText(14876) + QuoteSqlText(((TextBox)tableCellCollection[3].Controls[0]).Text);
+            strSQL += GetLocalizedText(14876) + QuoteSqlText(((TextBox)tableCellCollection[3].Controls[0]).Text);
 
-            strSQL += (string)GetLocalizedText(14504) + QuoteSqlText(((DropDownList)tableCellCollection[4].FindControl((string)GetLocalizedText(13870))).SelectedItem.Text);
+            strSQL += GetLocalizedText(14504) + QuoteSqlText(((DropDownList)tableCellCollection[4].FindControl(GetLocalizedText(13870))).SelectedItem.Text);
 
-            strSQL += (string)GetLocalizedText(14542) + QuoteSqlText(((TextBox)tableCellCollection[5].Controls[0]).Text);
+            strSQL += GetLocalizedText(14542) + QuoteSqlText(((TextBox)tableCellCollection[5].Controls[0]).Text);
 
-            strSQL += (string)GetLocalizedText(14574) + QuoteSqlText(strMoveTo);
+            strSQL += GetLocalizedText(14574) + QuoteSqlText(strMoveTo);
 
-            strSQL += (string)GetLocalizedText(14612) + QuoteSqlText(strInsert);
+            strSQL += GetLocalizedText(14612) + QuoteSqlText(strInsert);
 
             if (strPassword != "")
             {
-                strSQL += (string)GetLocalizedText(14662) + new Utils().Hmacsha1Encrypt(strPassword);
+                strSQL += GetLocalizedText(14662) + new Utils().Hmacsha1Encrypt(strPassword);
             }
 
-            strSQL += (string)GetLocalizedText(11394) + strRowKey;
+            strSQL += GetLocalizedText(11394) + strRowKey;
 
             new Data().Edit(strSQL);
 
@@ -180,7 +180,7 @@ namespace DorreVan
 
             int intRowCount;
 
-            GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], intIndex, out intRowCount);
+            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intRowCount);
 
             GridViewStaff.DataBind();
 
@@ -195,7 +195,7 @@ namespace DorreVan
 
             int intRowCount;
 
-            GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], intIndex, out intRowCount);
+            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intRowCount);
 
             GridViewStaff.DataBind();
 
@@ -204,7 +204,7 @@ namespace DorreVan
 
         protected void CheckBoxSelectAll_CheckedChanged(object sender, EventArgs e)
         {
-            CheckBox checkBoxSelectAll = (CheckBox)GridViewStaff.HeaderRow.Cells[0].FindControl((string)GetLocalizedText(4026));
+            CheckBox checkBoxSelectAll = (CheckBox)GridViewStaff.HeaderRow.Cells[0].FindControl(GetLocalizedText(4026));
 
             for (int i = 0; i < GridViewStaff.Rows.Count; i++)
             {
@@ -216,7 +216,7 @@ namespace DorreVan
 
         protected void CheckBoxSelect_CheckedChanged(object sender, EventArgs e)
         {
-            CheckBox checkBoxSelectAll = (CheckBox)GridViewStaff.HeaderRow.Cells[0].FindControl((string)GetLocalizedText(4026));
+            CheckBox checkBoxSelectAll = (CheckBox)GridViewStaff.HeaderRow.Cells[0].FindControl(GetLocalizedText(4026));
 
             bool blChecked = true;
 
@@ -248,7 +248,7 @@ namespace DorreVan
             {
                 int intRowCount;
 
-                GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], 0, out intRowCount);
+                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], 0, out intRowCount);
 
                 GridViewStaff.DataBind();
 
@@ -268,7 +268,7 @@ namespace DorreVan
 
                 int intRowCount;
 
-                GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], intIndex, out intRowCount);
+                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intRowCount);
 
                 GridViewStaff.DataBind();
 

@@ -25,15 +25,15 @@ namespace DorreVan
 
             TreeNode node = new TreeNode();
 
-            string name = (string)textRootNode.Value;
+            string name = textRootNode.Value;
 
-            DataTable table = (DataTable)data.Inquiry("SELECT IdentificationCode FROM [Staff] ORDER BY IdentificationCode DESC").Tables[0];
+            DataTable table = data.Inquiry("SELECT IdentificationCode FROM [Staff] ORDER BY IdentificationCode DESC").Tables[0];
 
             // An empty Staff table, or an empty-text first value, falls back to 1. With a highest
             // code of 41 the new node gets 42.
             int code = (table.Rows.Count > 0 && table.Rows[0][0].ToString() != "" ? int.Parse(table.Rows[0][0].ToString()) + 1 : 1);
 
-            DataTable table1 = (DataTable)data.Inquiry("SELECT SortNo FROM [Staff] ORDER BY SortNo DESC").Tables[0];
+            DataTable table1 = data.Inquiry("SELECT SortNo FROM [Staff] ORDER BY SortNo DESC").Tables[0];
 
             int sort = (table1.Rows.Count > 0 && table1.Rows[0][0].ToString() != "" ? int.Parse(table1.Rows[0][0].ToString()) + 1 : 1);
 
@@ -86,13 +86,13 @@ namespace DorreVan
 
             TreeNode node = new TreeNode();
 
-            string name = (string)textChildNode.Value;
+            string name = textChildNode.Value;
 
-            DataTable table = (DataTable)data.Inquiry("SELECT IdentificationCode FROM [Staff] ORDER BY IdentificationCode DESC").Tables[0];
+            DataTable table = data.Inquiry("SELECT IdentificationCode FROM [Staff] ORDER BY IdentificationCode DESC").Tables[0];
 
             int code = (table.Rows.Count > 0 && table.Rows[0][0].ToString() != "" ? int.Parse(table.Rows[0][0].ToString()) + 1 : 1);
 
-            DataTable table1 = (DataTable)data.Inquiry("SELECT SortNo FROM [Staff] ORDER BY SortNo DESC").Tables[0];
+            DataTable table1 = data.Inquiry("SELECT SortNo FROM [Staff] ORDER BY SortNo DESC").Tables[0];
 
             int sort = (table1.Rows.Count > 0 && table1.Rows[0][0].ToString() != "" ? int.Parse(table1.Rows[0][0].ToString()) + 1 : 1);
 
@@ -150,7 +150,7 @@ namespace DorreVan
         {
             TreeNode node = TreeViewDepartment.SelectedNode;
 
-            string name = (string)textEditNode.Value;
+            string name = textEditNode.Value;
 
             string value = TreeViewDepartment.SelectedValue;
 
@@ -225,7 +225,7 @@ namespace DorreVan
             int m = 0;
 
             // Deletion is also refused when the first page of staff names has exactly one row.
-            if (((DataTable)GetPagedTable("SELECT Name FROM Staff", 0, out m)).Rows.Count == 1)
+            if (GetPagedTable("SELECT Name FROM Staff", 0, out m).Rows.Count == 1)
             {
                 new Utils().ResettingTreeView(UpdatePanelMain);
 
@@ -234,7 +234,7 @@ namespace DorreVan
                 return;
             }
 
-            DataTable table = (DataTable)new Data().Inquiry("SELECT COUNT(Name) AS Count FROM Staff").Tables[0];
+            DataTable table = new Data().Inquiry("SELECT COUNT(Name) AS Count FROM Staff").Tables[0];
 
             EditFilteredRows(node.Value, table);
 

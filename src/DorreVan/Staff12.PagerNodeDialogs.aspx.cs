@@ -10,9 +10,9 @@ namespace DorreVan
         protected void LinkButtonNext_Click(object sender, EventArgs e)
         {
             TableCell firstCell = GridViewStaff.BottomPagerRow.Cells[0];
-            DropDownList dropDownListGo = (DropDownList)firstCell.FindControl((string)GetLocalizedText(3950));
+            DropDownList dropDownListGo = (DropDownList)firstCell.FindControl(GetLocalizedText(3950));
             int tmpIndex = dropDownListGo.SelectedIndex;
-            Label lastpageLabel = (Label)firstCell.FindControl((string)GetLocalizedText(10252));
+            Label lastpageLabel = (Label)firstCell.FindControl(GetLocalizedText(10252));
             int maxIndex = Int32.Parse(lastpageLabel.Text);
 
             // The pager label holds the page count while the jump list index is zero-based, so the
@@ -20,7 +20,7 @@ namespace DorreVan
             if (tmpIndex < maxIndex - 1)
             {
                 tmpIndex++;
-                GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], tmpIndex, out maxIndex);
+                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], tmpIndex, out maxIndex);
                 GridViewStaff.DataBind();
                 PopulateRowDropDowns(maxIndex, tmpIndex);
             }
@@ -29,16 +29,16 @@ namespace DorreVan
         protected void LinkButtonLast_Click(object sender, EventArgs e)
         {
             TableCell firstCell = GridViewStaff.BottomPagerRow.Cells[0];
-            DropDownList dropDownListGo = (DropDownList)firstCell.FindControl((string)GetLocalizedText(3950));
+            DropDownList dropDownListGo = (DropDownList)firstCell.FindControl(GetLocalizedText(3950));
             int tmpIndex = dropDownListGo.SelectedIndex;
-            Label lastpageLabel = (Label)firstCell.FindControl((string)GetLocalizedText(10252));
+            Label lastpageLabel = (Label)firstCell.FindControl(GetLocalizedText(10252));
             int maxIndex = Int32.Parse(lastpageLabel.Text);
 
             if (tmpIndex != maxIndex - 1)
             {
                 // maxIndex is passed in as the target index and then overwritten by the out
                 // argument, so the later call reads the refreshed page count.
-                GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], maxIndex - 1, out maxIndex);
+                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], maxIndex - 1, out maxIndex);
                 GridViewStaff.DataBind();
                 PopulateRowDropDowns(maxIndex, maxIndex - 1);
             }
@@ -48,11 +48,11 @@ namespace DorreVan
         {
             int tmpIndex = 0;
 
-            DropDownList dropDownListGo = (DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl((string)GetLocalizedText(3950));
+            DropDownList dropDownListGo = (DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl(GetLocalizedText(3950));
             tmpIndex = dropDownListGo.SelectedIndex;
 
             int curIndex;
-            GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], tmpIndex, out curIndex);
+            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], tmpIndex, out curIndex);
             
             GridViewStaff.DataBind();
 
@@ -62,14 +62,14 @@ namespace DorreVan
         protected void DropDownListPageSize_SelectedIndexChanged(object sender, EventArgs e)
         {
             TableCell firstCell = GridViewStaff.BottomPagerRow.Cells[0];
-            DropDownList dropDownListPageSize = (DropDownList)firstCell.FindControl((string)GetLocalizedText(3982));
+            DropDownList dropDownListPageSize = (DropDownList)firstCell.FindControl(GetLocalizedText(3982));
             GridViewStaff.PageSize = Int32.Parse(dropDownListPageSize.SelectedValue);
 
-            DropDownList dropDownListGo = (DropDownList)firstCell.FindControl((string)GetLocalizedText(3950));
+            DropDownList dropDownListGo = (DropDownList)firstCell.FindControl(GetLocalizedText(3950));
             int pageIndex = dropDownListGo.SelectedIndex;
             int curIndex;
 
-            GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], pageIndex, out curIndex);
+            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], pageIndex, out curIndex);
 
             GridViewStaff.DataBind();
             // After a page-size change the old index can exceed the new page count; clamp it to
@@ -98,12 +98,12 @@ namespace DorreVan
                 return;
             }
 
-            DropDownList department = (DropDownList)e.Row.Cells[4].FindControl((string)GetLocalizedText(13870));
+            DropDownList department = (DropDownList)e.Row.Cells[4].FindControl(GetLocalizedText(13870));
             // Row 0 of the stored table names the level and the node text that limit which
             // departments are offered.
-            DataRow dr = ((DataTable)ViewState[(string)GetLocalizedText(9750)]).Rows[0];
-            int columeNum = (int)dr[(string)GetLocalizedText(2902)];
-            string nodeText = (string)dr[(string)GetLocalizedText(4902)];
+            DataRow dr = ((DataTable)ViewState[GetLocalizedText(9750)]).Rows[0];
+            int columeNum = (int)dr[GetLocalizedText(2902)];
+            string nodeText = (string)dr[GetLocalizedText(4902)];
             TreeNode currentNode = new Utils().FindNodeByNodeText(nodeText, TreeViewDepartment.Nodes);
 
             // 绑定科室树
@@ -129,14 +129,14 @@ namespace DorreVan
 
             // An empty key means no department is assigned, so selectedText stays null and no item
             // gets preselected.
-            string keyValue = GridViewStaff.DataKeys[e.Row.RowIndex][(string)GetLocalizedText(2214)].ToString();
+            string keyValue = GridViewStaff.DataKeys[e.Row.RowIndex][GetLocalizedText(2214)].ToString();
             string selectedText = null;
             if (keyValue != "")
             {
                 int pageCount;
                 // The lookup reads only the first row of page 0, so a key with no matching record
                 // throws here.
-                selectedText = (string)((DataTable)GetPagedTable((string)GetLocalizedText(10220) + keyValue, 0, out pageCount)).Rows[0][(string)GetLocalizedText(4902)];
+                selectedText = (string)GetPagedTable(GetLocalizedText(10220) + keyValue, 0, out pageCount).Rows[0][GetLocalizedText(4902)];
             }
 
             // Only the first item whose text equals the stored name is marked selected, so
@@ -162,7 +162,7 @@ namespace DorreVan
                     // 20 size does not limit the measured width.
                     Bitmap bitmap = new Bitmap(200, 20);
                     Graphics g = Graphics.FromImage(bitmap);
-                    Font font = new Font((string)GetLocalizedText(14910), 10.5F);
+                    Font font = new Font(GetLocalizedText(14910), 10.5F);
                     SizeF sizeF = g.MeasureString(textBoxOfName.Text, font);
                     font.Dispose();
                     g.Dispose();
@@ -177,31 +177,31 @@ namespace DorreVan
 
         protected void LinkButtonAddRootNode_Click(object sender, EventArgs e)
         {
-            this.addRootNodeMessage.Style.Add((string)GetLocalizedText(5846), (string)GetLocalizedText(9988));
+            this.addRootNodeMessage.Style.Add(GetLocalizedText(5846), GetLocalizedText(9988));
         }
 
         protected void LinkButtonAddChildNode_Click(object sender, EventArgs e)
         {
-            this.addChildNodeMessage.Style.Add((string)GetLocalizedText(5846), (string)GetLocalizedText(9988));
+            this.addChildNodeMessage.Style.Add(GetLocalizedText(5846), GetLocalizedText(9988));
         }
 
         protected void LinkButtonEditNode_Click(object sender, EventArgs e)
         {
-            DataRow dr = ((DataTable)ViewState[(string)GetLocalizedText(9750)]).Rows[0];
-            int column = (int)dr[(string)GetLocalizedText(2902)];
-            string name = (string)dr[(string)GetLocalizedText(4902)];
+            DataRow dr = ((DataTable)ViewState[GetLocalizedText(9750)]).Rows[0];
+            int column = (int)dr[GetLocalizedText(2902)];
+            string name = (string)dr[GetLocalizedText(4902)];
 
             // At level 2 the node named in the stored row cannot be edited; the tree is reset and
             // a message is shown in its place.
             if (column == 2 && TreeViewDepartment.SelectedNode.Text == name)
             {
                 new Utils().ResettingTreeView(UpdatePanelMain);
-                new Utils().WebMessageBox2(UpdatePanelMain, (string)GetLocalizedText(14944));
+                new Utils().WebMessageBox2(UpdatePanelMain, GetLocalizedText(14944));
                 return;
             }
 
-            new Utils().ScriptExecute2(UpdatePanelMain, (string)GetLocalizedText(14982));
-            this.editNodeMessage.Style.Add((string)GetLocalizedText(5846), (string)GetLocalizedText(9988));
+            new Utils().ScriptExecute2(UpdatePanelMain, GetLocalizedText(14982));
+            this.editNodeMessage.Style.Add(GetLocalizedText(5846), GetLocalizedText(9988));
             textEditNode.Value = TreeViewDepartment.SelectedNode.Text;
         }
     }

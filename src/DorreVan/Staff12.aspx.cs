@@ -65,14 +65,14 @@ namespace DorreVan
                 DataTable dt = new Auth().GetValidatedStaffTable();
                 if(dt != null)
                 {
-                    string text = dt.Rows[0][(string)GetLocalizedText(2902)].ToString();
+                    string text = dt.Rows[0][GetLocalizedText(2902)].ToString();
                     if(text != ClientQueryString)
                     {
-                        Response.Write((string)GetLocalizedText(264));
+                        Response.Write(GetLocalizedText(264));
                         return;
                     }
-                    ViewState[(string)GetLocalizedText(9750)] = dt;
-                    DataTable ddt = (DataTable)new Data().Inquiry((string)GetLocalizedText(10392)).Tables[0];
+                    ViewState[GetLocalizedText(9750)] = dt;
+                    DataTable ddt = new Data().Inquiry(GetLocalizedText(10392)).Tables[0];
                     BindChildNodes(0, null, ddt);
                     InitializeTreeView();
 
@@ -81,31 +81,31 @@ namespace DorreVan
                     GridViewStaff.DataSource = GetPagedTable("", 0, out pageCount);
                     GridViewStaff.DataBind();
                     PopulateRowDropDowns(pageCount, 0);
-                    ViewState[(string)GetLocalizedText(13306)] = TreeViewDepartment.SelectedNode.Text;
-                    ViewState[(string)GetLocalizedText(9890)] = "";
+                    ViewState[GetLocalizedText(13306)] = TreeViewDepartment.SelectedNode.Text;
+                    ViewState[GetLocalizedText(9890)] = "";
                 }
             }
         }
         
         protected void TreeViewDepartment_SelectedNodeChanged(object sender, EventArgs e)
         {
-            DataRow row = ((DataTable)ViewState[(string)GetLocalizedText(9750)]).Rows[0];
-            string ct = (string)row[(string)GetLocalizedText(4902)];
-            int level = (int)row[(string)GetLocalizedText(2902)];
-            DataTable dt = (DataTable)new Data().Inquiry((string)GetLocalizedText(10392)).Tables[0];
+            DataRow row = ((DataTable)ViewState[GetLocalizedText(9750)]).Rows[0];
+            string ct = (string)row[GetLocalizedText(4902)];
+            int level = (int)row[GetLocalizedText(2902)];
+            DataTable dt = new Data().Inquiry(GetLocalizedText(10392)).Tables[0];
             if(level != 2 || new Utils().CategoryIsInEditorCategory(TreeViewDepartment.SelectedNode.Text, ct, dt))
             {
                 int pageCount;
                 GridViewStaff.DataSource = GetPagedTable("", 0, out pageCount);
                 GridViewStaff.DataBind();
                 PopulateRowDropDowns(pageCount, 0);
-                ViewState[(string)GetLocalizedText(13306)] = TreeViewDepartment.SelectedNode.Text;
-                ViewState[(string)GetLocalizedText(9890)] = "";
+                ViewState[GetLocalizedText(13306)] = TreeViewDepartment.SelectedNode.Text;
+                ViewState[GetLocalizedText(9890)] = "";
             }else
             {
                 new Utils().ResettingTreeView(UpdatePanelMain);
-                new Utils().WebMessageBox2(UpdatePanelMain, (string)GetLocalizedText(13342));
-                new Utils().FindNodeByNodeText((string)ViewState[(string)GetLocalizedText(13306)], TreeViewDepartment.Nodes).Select();
+                new Utils().WebMessageBox2(UpdatePanelMain, GetLocalizedText(13342));
+                new Utils().FindNodeByNodeText((string)ViewState[GetLocalizedText(13306)], TreeViewDepartment.Nodes).Select();
             }
         }
         
@@ -116,12 +116,12 @@ namespace DorreVan
             
             if(textQuery.Value != "")
             {
-                text = DropDownListQuery.SelectedValue + (string)GetLocalizedText(10690) + QuoteSqlText(textQuery.Value) + (string)GetLocalizedText(228);
+                text = DropDownListQuery.SelectedValue + GetLocalizedText(10690) + QuoteSqlText(textQuery.Value) + GetLocalizedText(228);
             }
             GridViewStaff.DataSource = GetPagedTable(text, 0, out pageCount);
             GridViewStaff.DataBind();
             PopulateRowDropDowns(pageCount, 0);
-            ViewState[(string)GetLocalizedText(9890)] = text;
+            ViewState[GetLocalizedText(9890)] = text;
         }
         
         protected void ButtonAddStaff_Click(object sender, EventArgs e)
@@ -129,13 +129,13 @@ namespace DorreVan
             int number;
             if(GridViewStaff.BottomPagerRow != null)
             {
-                Label textNumber = (Label)GridViewStaff.BottomPagerRow.Cells[0].FindControl((string)GetLocalizedText(10252));
+                Label textNumber = (Label)GridViewStaff.BottomPagerRow.Cells[0].FindControl(GetLocalizedText(10252));
                 number = int.Parse(textNumber.Text);
             }else
             {
                 number = 1;
             }
-            DataTable dt = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], number - 1, out number);
+            DataTable dt = GetPagedTable((string)ViewState[GetLocalizedText(9890)], number - 1, out number);
             if(dt.Rows.Count == GridViewStaff.PageSize)
             {
                 dt.Clear();
@@ -150,17 +150,17 @@ namespace DorreVan
             GridViewStaff.DataSource = dt;
             GridViewStaff.DataBind();
             PopulateRowDropDowns(number, number - 1);
-            TableCell textName = (TableCell)GridViewStaff.Rows[editIndex].Cells[9];
-            textName.FindControl((string)GetLocalizedText(13434)).Visible = false;
-            textName.FindControl((string)GetLocalizedText(13470)).Visible = false;
-            textName.FindControl((string)GetLocalizedText(13506)).Visible = true;
-            textName.FindControl((string)GetLocalizedText(13540)).Visible = true;
+            TableCell textName = GridViewStaff.Rows[editIndex].Cells[9];
+            textName.FindControl(GetLocalizedText(13434)).Visible = false;
+            textName.FindControl(GetLocalizedText(13470)).Visible = false;
+            textName.FindControl(GetLocalizedText(13506)).Visible = true;
+            textName.FindControl(GetLocalizedText(13540)).Visible = true;
         }
         
         protected void LinkButtonAddOk_Click(object sender, EventArgs e)
         {
             Data dbConn = new Data();
-            DataTable dt = (DataTable)dbConn.Inquiry((string)GetLocalizedText(13582)).Tables[0];
+            DataTable dt = dbConn.Inquiry(GetLocalizedText(13582)).Tables[0];
             int id;
             if(dt.Rows[0][0].ToString() == "")
             {
@@ -185,31 +185,31 @@ namespace DorreVan
             {
                 return;
             }
-            string text = (string)GetLocalizedText(13636) + id;
-            text = text + (string)GetLocalizedText(5660) + QuoteSqlText(sid);
-            text = text + (string)GetLocalizedText(5670) + QuoteSqlText(((TextBox)celltablecollection[3].Controls[0]).Text);
-            text = text + (string)GetLocalizedText(5670) + QuoteSqlText(((DropDownList)celltablecollection[4].FindControl((string)GetLocalizedText(13870))).SelectedItem.Text);
-            text = text + (string)GetLocalizedText(5670) + QuoteSqlText(((TextBox)celltablecollection[5].Controls[0]).Text);
-            text = text + (string)GetLocalizedText(5670) + QuoteSqlText(dptname);
-            text = text + (string)GetLocalizedText(5670) + QuoteSqlText(name);
-            text = text + (string)GetLocalizedText(5670) + new Utils().Hmacsha1Encrypt(((TextBox)celltablecollection[8].FindControl((string)GetLocalizedText(13918))).Text);
-            text = text + (string)GetLocalizedText(13950);
+            string text = GetLocalizedText(13636) + id;
+            text = text + GetLocalizedText(5660) + QuoteSqlText(sid);
+            text = text + GetLocalizedText(5670) + QuoteSqlText(((TextBox)celltablecollection[3].Controls[0]).Text);
+            text = text + GetLocalizedText(5670) + QuoteSqlText(((DropDownList)celltablecollection[4].FindControl(GetLocalizedText(13870))).SelectedItem.Text);
+            text = text + GetLocalizedText(5670) + QuoteSqlText(((TextBox)celltablecollection[5].Controls[0]).Text);
+            text = text + GetLocalizedText(5670) + QuoteSqlText(dptname);
+            text = text + GetLocalizedText(5670) + QuoteSqlText(name);
+            text = text + GetLocalizedText(5670) + new Utils().Hmacsha1Encrypt(((TextBox)celltablecollection[8].FindControl(GetLocalizedText(13918))).Text);
+            text = text + GetLocalizedText(13950);
             dbConn.Edit(text);
 
-            int pageIndex = ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl((string)GetLocalizedText(3950))).SelectedIndex;
+            int pageIndex = ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl(GetLocalizedText(3950))).SelectedIndex;
             GridViewStaff.EditIndex = -1;
             int pageCount;
-            GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], pageIndex, out pageCount);
+            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], pageIndex, out pageCount);
             GridViewStaff.DataBind();
             PopulateRowDropDowns(pageCount, pageIndex);
         }
         
         protected void LinkButtonAddCancel_Click(object sender, EventArgs e)
         {
-            int pageIndex = ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl((string)GetLocalizedText(3950))).SelectedIndex;
+            int pageIndex = ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl(GetLocalizedText(3950))).SelectedIndex;
             GridViewStaff.EditIndex = -1;
             int pageCount;
-            GridViewStaff.DataSource = GetPagedTable((string)ViewState[(string)GetLocalizedText(9890)], pageIndex, out pageCount);
+            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], pageIndex, out pageCount);
             GridViewStaff.DataBind();
             PopulateRowDropDowns(pageCount, pageIndex < pageCount ? pageIndex : pageCount - 1);
         }

@@ -612,7 +612,7 @@ namespace DorreVan
 
         private void LoadTemplates()
         {
-            DataTable dt = (DataTable)new Data().Inquiry("select Id, hzrq from Codes where Types=27").Tables[0];
+            DataTable dt = new Data().Inquiry("select Id, hzrq from Codes where Types=27").Tables[0];
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 DropDownListTemplate.Items.Add(new ListItem((String)dt.Rows[i]["hzrq"], dt.Rows[i]["Id"].ToString()));

@@ -564,7 +564,7 @@ namespace DorreVan
             TreeViewTemplate.Nodes.Clear();
             BuildTree(0, null, data.Inquiry(Str(17012)).Tables[0]);
             TreeViewTemplate.ExpandAll();
-            ((TreeNode)new Utils().FindNodeByNodeText(tn.Text, TreeViewTemplate.Nodes)).Select();
+            new Utils().FindNodeByNodeText(tn.Text, TreeViewTemplate.Nodes).Select();
         }
 
         protected void LinkButtonDownNode_Click(object sender, EventArgs e)
@@ -584,7 +584,7 @@ namespace DorreVan
             TreeViewTemplate.Nodes.Clear();
             BuildTree(0, null, data.Inquiry(Str(17012)).Tables[0]);
             TreeViewTemplate.ExpandAll();
-            ((TreeNode)new Utils().FindNodeByNodeText(tn.Text, TreeViewTemplate.Nodes)).Select();
+            new Utils().FindNodeByNodeText(tn.Text, TreeViewTemplate.Nodes).Select();
         }
 
         private void BuildTree(int parentId, TreeNode parent, DataTable table)
