@@ -19,9 +19,9 @@ namespace DorreVan
                 return;
             }
             bool columnHasChecked = false;
-            int c = ((DropDownList)GridViewLog.BottomPagerRow.Cells[0].FindControl("DropDownListGo")).SelectedIndex;
+            int pageIndex = ((DropDownList)GridViewLog.BottomPagerRow.Cells[0].FindControl("DropDownListGo")).SelectedIndex;
             int count;
-            DataTable pageDataTable = PagingX((string)ViewState["getDataTableOfSqlString"], c, out count);
+            DataTable pageDataTable = PagingX((string)ViewState["getDataTableOfSqlString"], pageIndex, out count);
             DataTable exportedDataTable = pageDataTable.Clone();
             for (int i = 0; i < GridViewLog.Rows.Count; i++)
             {

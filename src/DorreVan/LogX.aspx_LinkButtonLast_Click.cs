@@ -13,13 +13,13 @@ namespace DorreVan
 
             DropDownList ddl = (DropDownList)pagerRow.FindControl("DropDownListGo");
 
-            int c = ddl.SelectedIndex;
-            int countx = Convert.ToInt32(((Label)pagerRow.FindControl("LabelPageCount")).Text);
+            int pageIndex = ddl.SelectedIndex;
+            int pageCount = Convert.ToInt32(((Label)pagerRow.FindControl("LabelPageCount")).Text);
 
-            if (c != countx - 1)
+            if (pageIndex != pageCount - 1)
             {
                 int count;
-                GridViewLog.DataSource = PagingX((string)ViewState["getDataTableOfSqlString"], countx - 1, out count);
+                GridViewLog.DataSource = PagingX((string)ViewState["getDataTableOfSqlString"], pageCount - 1, out count);
                 GridViewLog.DataBind();
                 UpdatePager(count, count - 1);
             }

@@ -10,7 +10,7 @@ namespace DorreVan
 {
     public partial class LogX : System.Web.UI.Page
     {
-        private DataTable PagingX(string e, int o, out int t)
+        private DataTable PagingX(string condition, int pageIndex, out int pageCount)
         {
             string selectedValue = TreeViewLog.SelectedValue;
             DataRow staffRow = ((DataTable)ViewState[LookupString(9750)]).Rows[0];
@@ -27,7 +27,7 @@ namespace DorreVan
 
             if (level != 1 || selectedValue != allNodes)
             {
-                e = e == "" ? "" : e + LookupString(10284);
+                condition = condition == "" ? "" : condition + LookupString(10284);
             }
 
             // 具体的筛选条件在此书写
@@ -36,11 +36,11 @@ namespace DorreVan
                 case 1:
                     if (selectedValue == ownNode)
                     {
-                        e = e + LookupString(10304) + loginAddr + LookupString(10348);
+                        condition = condition + LookupString(10304) + loginAddr + LookupString(10348);
                     }
                     else if (selectedValue == otherNode)
                     {
-                        e = e + LookupString(10356) + loginAddr + LookupString(10348);
+                        condition = condition + LookupString(10356) + loginAddr + LookupString(10348);
                     }
                     break;
 
@@ -48,39 +48,38 @@ namespace DorreVan
                     DataTable categoryTable = data.Inquiry(LookupString(10392)).Tables[0];
                     List<string> categoryList = new Utils().GetCategoryList(categoryKey, categoryTable);
 
-                    e = e + LookupString(10484);
+                    condition = condition + LookupString(10484);
                     for (int i = 0; i < categoryList.Count - 1; i++)
                     {
-                        e = e + categoryList[i] + LookupString(5670);
+                        condition = condition + categoryList[i] + LookupString(5670);
                     }
-                    e = e + categoryList[categoryList.Count - 1] + LookupString(1782);
+                    condition = condition + categoryList[categoryList.Count - 1] + LookupString(1782);
 
                     if (selectedValue == ownNode)
                     {
-                        e = e + LookupString(10520) + loginAddr + LookupString(10348);
+                        condition = condition + LookupString(10520) + loginAddr + LookupString(10348);
                     }
                     else if (selectedValue == otherNode)
                     {
-                        e = e + LookupString(10574) + loginAddr + LookupString(10348);
+                        condition = condition + LookupString(10574) + loginAddr + LookupString(10348);
                     }
                     break;
 
                 case 3:
-                    e = e + LookupString(10620) + staffValue + LookupString(228);
+                    condition = condition + LookupString(10620) + staffValue + LookupString(228);
 
                     if (selectedValue == ownNode)
                     {
-                        e = e + LookupString(10520) + loginAddr + LookupString(10348);
+                        condition = condition + LookupString(10520) + loginAddr + LookupString(10348);
                     }
                     else if (selectedValue == otherNode)
                     {
-                        e = e + LookupString(10574) + loginAddr + LookupString(10348);
+                        condition = condition + LookupString(10574) + loginAddr + LookupString(10348);
                     }
                     break;
             }
 
-            DataTable dataTable1 = ((DataSet)data.PagingX("Ims3", "api2.0_logs", e, "Time", GridViewLog.PageSize, o, out t)).Tables[0];
-            return dataTable1;
+            return data.PagingX("Ims3", "api2.0_logs", condition, "Time", GridViewLog.PageSize, pageIndex, out pageCount).Tables[0];
         }
     }//*class
 }//*namespace
