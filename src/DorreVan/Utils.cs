@@ -61,14 +61,14 @@ namespace DorreVan
         /// <summary>
         /// 加密不可逆，用於密碼加密。
         /// </summary>
-        /// <param name="e">加密前明碼。</param>
-        /// <param name="o">加密金鑰，請自行給予。</param>
+        /// <param name="source">加密前明碼。</param>
+        /// <param name="key">加密金鑰，請自行給予。</param>
         /// <returns>加密後密碼。</returns>
-        static string encryptstring(object e, object o)
+        static string encryptstring(string source, string key)
         {
             // 註解說明：需引用 using System.Security.Cryptography;
-            byte[] t = new HMACSHA1(Encoding.UTF8.GetBytes((string)o)).ComputeHash(Encoding.UTF8.GetBytes((string)e));
-            return Convert.ToBase64String(t);
+            byte[] hash = new HMACSHA1(Encoding.UTF8.GetBytes(key)).ComputeHash(Encoding.UTF8.GetBytes(source));
+            return Convert.ToBase64String(hash);
         }
         /// <summary>
         /// 加密不可逆，用於密碼加密。
@@ -83,21 +83,19 @@ namespace DorreVan
         /// <summary>
         /// AES 加密，用於密碼加密。
         /// </summary>
-        /// <param name="e">加密前明碼。</param>
-        /// <param name="o">加密金鑰，請自行給予。</param>
+        /// <param name="source">加密前明碼。</param>
+        /// <param name="key">加密金鑰，請自行給予。</param>
         /// <returns>加密後密碼。</returns>
-        private static string AESEncrypt(object e, object o)
+        private static string AESEncrypt(string source, string key)
         {
             // 註解說明：需引用 using System.Security.Cryptography;
-            RijndaelManaged t;
             byte[] bEncrypt;
             RijndaelManaged rm = new RijndaelManaged();
-            rm.Key = Encoding.UTF8.GetBytes((string)o);
+            rm.Key = Encoding.UTF8.GetBytes(key);
             rm.Mode = CipherMode.ECB; // ECB不需要IV向量
             rm.Padding = PaddingMode.PKCS7;
-            t = rm;
-            bEncrypt = Encoding.UTF8.GetBytes((string)e);
-            return Convert.ToBase64String(t.CreateEncryptor().TransformFinalBlock(bEncrypt, 0, bEncrypt.Length));
+            bEncrypt = Encoding.UTF8.GetBytes(source);
+            return Convert.ToBase64String(rm.CreateEncryptor().TransformFinalBlock(bEncrypt, 0, bEncrypt.Length));
         }
         /// <summary>
         /// AES 加密，用於密碼加密。
@@ -112,21 +110,19 @@ namespace DorreVan
         /// <summary>
         /// AES 解密，用於密碼解密。
         /// </summary>
-        /// <param name="e">加密後密碼。</param> 
-        /// <param name="o">加密金鑰，請自行給予，需與加密時相同。</param>
+        /// <param name="encrypted">加密後密碼。</param> 
+        /// <param name="key">加密金鑰，請自行給予，需與加密時相同。</param>
         /// <returns>解密後密碼。</returns>
-        private static string AESDecrypt(object e, object o)
+        private static string AESDecrypt(string encrypted, string key)
         {
             // 註解說明：需引用 using System.Security.Cryptography;
-            RijndaelManaged t;
-            byte[] bbrrt;
+            byte[] bDecrypt;
             RijndaelManaged rm = new RijndaelManaged();
-            rm.Key = Encoding.UTF8.GetBytes((string)o);
+            rm.Key = Encoding.UTF8.GetBytes(key);
             rm.Mode = CipherMode.ECB; // ECB不需要IV向量
             rm.Padding = PaddingMode.PKCS7;
-            t = rm;
-            bbrrt = Convert.FromBase64String((string)e);
-            return Encoding.UTF8.GetString(t.CreateDecryptor().TransformFinalBlock(bbrrt, 0, bbrrt.Length));
+            bDecrypt = Convert.FromBase64String(encrypted);
+            return Encoding.UTF8.GetString(rm.CreateDecryptor().TransformFinalBlock(bDecrypt, 0, bDecrypt.Length));
         }
         /// <summary>
         /// AES 解密，用於密碼解密。
