@@ -60,7 +60,7 @@ namespace DorreVan
         {
             int iRecords;
             string strEdition, strName, strFileName;
-            bool bOracleFlag;
+            bool bRemoteDatabase;
             Data objData;
             System.Data.DataRow dRow;
             System.Data.DataTable dt;
@@ -97,9 +97,9 @@ namespace DorreVan
                     }
                 }
             }
-            bOracleFlag = IsRemoteDatabase();
+            bRemoteDatabase = IsRemoteDatabase();
             strName = textFileName.Value.Trim();
-            if (!bOracleFlag)
+            if (!bRemoteDatabase)
             {
                 if (strName == "" || strName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || GetBackupTable().Select(LookupString(3076) + strName + LookupString(228)).Length == 1)
                 {
@@ -107,7 +107,7 @@ namespace DorreVan
                     return;
                 }
             }
-            if (bOracleFlag)
+            if (bRemoteDatabase)
             {
                 strFileName = strName + LookupString(3166);
             }
@@ -118,7 +118,7 @@ namespace DorreVan
             objData = new Data();
             objData.Edit(string.Concat(new string[] { LookupString(3178), EscapeSqlLiteral(objData.GetDatabaseName()), LookupString(3214), EscapeSqlLiteral(strFileName), LookupString(228) }));
             dRow = ((System.Data.DataTable)ViewState[LookupString(2924)]).NewRow();
-            if (bOracleFlag)
+            if (bRemoteDatabase)
             {
                 dt = objData.Inquiry(LookupString(3242) + EscapeSqlLiteral(strFileName) + LookupString(228)).Tables[0];
                 drLast = dt.Rows[dt.Rows.Count - 1];
@@ -145,7 +145,7 @@ namespace DorreVan
         protected void GridViewBackup_RowCommand(object sender, System.Web.UI.WebControls.GridViewCommandEventArgs e)
         {
             string strFileName, strDate, strPath;
-            bool bOracleFlag;
+            bool bRemoteDatabase;
             Data objData;
             string strSql;
             string[] strSqlArray;
@@ -155,8 +155,8 @@ namespace DorreVan
             }
             strFileName = GridViewBackup.Rows[int.Parse((string)e.CommandArgument)].Cells[2].Text;
             strDate = GridViewBackup.Rows[int.Parse((string)e.CommandArgument)].Cells[3].Text;
-            bOracleFlag = IsRemoteDatabase();
-            if (bOracleFlag)
+            bRemoteDatabase = IsRemoteDatabase();
+            if (bRemoteDatabase)
             {
                 strPath = strFileName + LookupString(3166);
             }
@@ -172,7 +172,7 @@ namespace DorreVan
             strSqlArray[3] = EscapeSqlLiteral(strPath);
             strSqlArray[4] = LookupString(3580);
             strSql = string.Concat(strSqlArray);
-            if (bOracleFlag)
+            if (bRemoteDatabase)
             {
                 strSql = strSql + LookupString(3612) + EscapeSqlLiteral(Convert.ToString(objData.Inquiry(LookupString(3242) + EscapeSqlLiteral(strPath) + LookupString(228)).Tables[0].Select(LookupString(3634) + strDate + LookupString(228))[0][LookupString(3676)]));
             }
@@ -423,9 +423,9 @@ namespace DorreVan
             System.ComponentModel.LicenseManager.Validate(System.Type.GetTypeFromHandle(GetTypeHandle(33554440)));
         }
 
-        internal static string LookupString(int e)
+        internal static string LookupString(int id)
         {
-            return (string)ResourceStrings.StringTable.GetString(e);
+            return (string)ResourceStrings.StringTable.GetString(id);
         }
 
         internal static System.RuntimeTypeHandle GetTypeHandle(int token)

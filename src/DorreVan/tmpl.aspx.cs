@@ -69,7 +69,7 @@ namespace DorreVan
                 TreeViewTemplate.Nodes[0].SelectAction = TreeNodeSelectAction.None;
                 TreeViewTemplate.Nodes[0].ChildNodes[0].Select();
                 int pagecount;
-                GridViewWisField.DataSource = GridView("", 0, out pagecount);
+                GridViewWisField.DataSource = QueryWisField("", 0, out pagecount);
                 GridViewWisField.DataBind(); // 填充一遍,方便分页初始化
                 FillPager(pagecount, 0);
                 ViewState[Str(9890)] = "";
@@ -79,7 +79,7 @@ namespace DorreVan
         protected void TreeViewTemplate_SelectedNodeChanged(object sender, EventArgs e)
         {
             int pagecount;
-            GridViewWisField.DataSource = GridView("", 0, out pagecount);
+            GridViewWisField.DataSource = QueryWisField("", 0, out pagecount);
             GridViewWisField.DataBind();
             FillPager(pagecount, 0);
             ViewState[Str(9890)] = "";
@@ -94,7 +94,7 @@ namespace DorreVan
                 s = DropDownListQuery.SelectedValue + Str(10690) + SqlText(textQuery.Value) + Str(228);
 
             int pagecount;
-            GridViewWisField.DataSource = GridView(s, 0, out pagecount);
+            GridViewWisField.DataSource = QueryWisField(s, 0, out pagecount);
             GridViewWisField.DataBind();
             FillPager(pagecount, 0);
             ViewState[Str(9890)] = s;
@@ -128,7 +128,7 @@ namespace DorreVan
                 page = 1;
 
             int pagecount;
-            DataTable dt = GridView((string)ViewState[Str(9890)], page - 1, out pagecount);
+            DataTable dt = QueryWisField((string)ViewState[Str(9890)], page - 1, out pagecount);
             if (dt.Rows.Count == GridViewWisField.PageSize)
                 dt.Clear();
             if (dt.Rows.Count == 0)
@@ -209,7 +209,7 @@ namespace DorreVan
             int page = ((DropDownList)GridViewWisField.BottomPagerRow.Cells[0].FindControl(Str(3950))).SelectedIndex;
             GridViewWisField.EditIndex = -1;
             int pagecount;
-            GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], page, out pagecount);
+            GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], page, out pagecount);
             GridViewWisField.DataBind();
             FillPager(pagecount, page);
         }
@@ -219,7 +219,7 @@ namespace DorreVan
             int page = ((DropDownList)GridViewWisField.BottomPagerRow.Cells[0].FindControl(Str(3950))).SelectedIndex;
             GridViewWisField.EditIndex = -1;
             int pagecount;
-            GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], page, out pagecount);
+            GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], page, out pagecount);
             GridViewWisField.DataBind();
             FillPager(pagecount, page < pagecount ? page : pagecount - 1);
         }
@@ -242,7 +242,7 @@ namespace DorreVan
             if (selected) {
                 int page = ((DropDownList)GridViewWisField.BottomPagerRow.Cells[0].FindControl(Str(3950))).SelectedIndex;
                 int pagecount;
-                GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], page, out pagecount);
+                GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], page, out pagecount);
                 GridViewWisField.DataBind();
                 FillPager(pagecount, page < pagecount ? page : pagecount - 1);
             }
@@ -285,7 +285,7 @@ namespace DorreVan
             int page = ((DropDownList)GridViewWisField.BottomPagerRow.Cells[0].FindControl(Str(3950))).SelectedIndex;
             GridViewWisField.EditIndex = e.NewEditIndex;
             int pagecount;
-            GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], page, out pagecount);
+            GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], page, out pagecount);
             GridViewWisField.DataBind();
             FillPager(pagecount, page);
         }
@@ -334,7 +334,7 @@ namespace DorreVan
             int page = ((DropDownList)GridViewWisField.BottomPagerRow.Cells[0].FindControl(Str(3950))).SelectedIndex;
             GridViewWisField.EditIndex = -1;
             int pagecount;
-            GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], page, out pagecount);
+            GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], page, out pagecount);
             GridViewWisField.DataBind();
             FillPager(pagecount, page);
         }
@@ -344,29 +344,29 @@ namespace DorreVan
             int page = ((DropDownList)GridViewWisField.BottomPagerRow.Cells[0].FindControl(Str(3950))).SelectedIndex;
             GridViewWisField.EditIndex = -1;
             int pagecount;
-            GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], page, out pagecount);
+            GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], page, out pagecount);
             GridViewWisField.DataBind();
             FillPager(pagecount, page);
         }
 
         protected void CheckBoxSelectAll_CheckedChanged(object sender, EventArgs e)
         {
-            CheckBox thec = (CheckBox)GridViewWisField.HeaderRow.Cells[0].FindControl(Str(4026));
+            CheckBox checkBoxAll = (CheckBox)GridViewWisField.HeaderRow.Cells[0].FindControl(Str(4026));
             for (int count = 0; count < GridViewWisField.Rows.Count; count++) {
                 CheckBox cb = (CheckBox)GridViewWisField.Rows[count].Cells[0].FindControl(Str(3894));
-                cb.Checked = thec.Checked;
+                cb.Checked = checkBoxAll.Checked;
             }
         }
 
         protected void CheckBoxSelect_CheckedChanged(object sender, EventArgs e)
         {
-            CheckBox thec = (CheckBox)GridViewWisField.HeaderRow.Cells[0].FindControl(Str(4026));
-            bool iei = true; // 选中标志
+            CheckBox checkBoxAll = (CheckBox)GridViewWisField.HeaderRow.Cells[0].FindControl(Str(4026));
+            bool allChecked = true; // 选中标志
             for (int count = 0; count < GridViewWisField.Rows.Count; count++) {
                 CheckBox cb = (CheckBox)GridViewWisField.Rows[count].Cells[0].FindControl(Str(3894));
-                iei = iei && cb.Checked;
+                allChecked = allChecked && cb.Checked;
             }
-            thec.Checked = iei;
+            checkBoxAll.Checked = allChecked;
         }
 
         protected void LinkButtonFirst_Click(object sender, EventArgs e)
@@ -374,7 +374,7 @@ namespace DorreVan
             DropDownList ddlp = (DropDownList)GridViewWisField.BottomPagerRow.Cells[0].FindControl(Str(3950));
             if (ddlp.SelectedIndex != 0) {
                 int pagecount;
-                GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], 0, out pagecount);
+                GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], 0, out pagecount);
                 GridViewWisField.DataBind();
                 FillPager(pagecount, 0);
             }
@@ -387,7 +387,7 @@ namespace DorreVan
             if (index > 0) {
                 index--;
                 int pagecount;
-                GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], index, out pagecount);
+                GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], index, out pagecount);
                 GridViewWisField.DataBind();
                 FillPager(pagecount, index);
             }
@@ -401,7 +401,7 @@ namespace DorreVan
             int pagecount = int.Parse(((Label)tc.FindControl(Str(10252))).Text);
             if (index < pagecount - 1) {
                 index++;
-                GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], index, out pagecount);
+                GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], index, out pagecount);
                 GridViewWisField.DataBind();
                 FillPager(pagecount, index);
             }
@@ -414,7 +414,7 @@ namespace DorreVan
             int index = ddlp.SelectedIndex;
             int pagecount = int.Parse(((Label)tc.FindControl(Str(10252))).Text);
             if (index != pagecount - 1) {
-                GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], pagecount - 1, out pagecount);
+                GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], pagecount - 1, out pagecount);
                 GridViewWisField.DataBind();
                 FillPager(pagecount, pagecount - 1);
             }
@@ -425,7 +425,7 @@ namespace DorreVan
             DropDownList ddl = (DropDownList)GridViewWisField.BottomPagerRow.Cells[0].FindControl(Str(3950));
             int index = ddl.SelectedIndex;
             int pagecount;
-            GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], index, out pagecount);
+            GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], index, out pagecount);
             GridViewWisField.DataBind();
             FillPager(pagecount, index);
         }
@@ -438,7 +438,7 @@ namespace DorreVan
             DropDownList ddlg = (DropDownList)tc.FindControl(Str(3950));
             int index = ddlg.SelectedIndex;
             int pagecount;
-            GridViewWisField.DataSource = GridView((string)ViewState[Str(9890)], index, out pagecount);
+            GridViewWisField.DataSource = QueryWisField((string)ViewState[Str(9890)], index, out pagecount);
             GridViewWisField.DataBind();
             FillPager(pagecount, index < pagecount ? index : pagecount - 1);
         }
@@ -592,15 +592,15 @@ namespace DorreVan
             DataView view = new DataView(table);
             view.RowFilter = Str(2222) + parentId; // 筛选具有相同父节点的行
 
-            foreach (DataRowView dv_ in view) {
-                TreeNode s = new TreeNode();
-                s.Text = (string)dv_[Str(15832)];
-                s.Value = dv_[Str(2214)].ToString();
+            foreach (DataRowView rowView in view) {
+                TreeNode node = new TreeNode();
+                node.Text = (string)rowView[Str(15832)];
+                node.Value = rowView[Str(2214)].ToString();
                 if (parent != null)
-                    parent.ChildNodes.Add(s);
+                    parent.ChildNodes.Add(node);
                 else
-                    TreeViewTemplate.Nodes.Add(s);
-                BuildTree((int)dv_[Str(2214)], s, table);
+                    TreeViewTemplate.Nodes.Add(node);
+                BuildTree((int)rowView[Str(2214)], node, table);
             }
         }
 
@@ -612,7 +612,7 @@ namespace DorreVan
             data.Edit(Str(19146) + id);
         }
 
-        private DataTable GridView(string condition, int pageIndex, out int pageCount)
+        private DataTable QueryWisField(string condition, int pageIndex, out int pageCount)
         {
             string key = TreeViewTemplate.SelectedNode.Text;
 
