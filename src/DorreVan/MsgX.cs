@@ -81,19 +81,19 @@ namespace DorreVan
 				feedBack.Visible = false;
 				ButtonFeedbackOk.Visible = false;
 			}
-			int recordCount;
-			GridViewMessage.DataSource = QueryInquiry("", 0, out recordCount);
+			int pageCount;
+			GridViewMessage.DataSource = QueryInquiry("", 0, out pageCount);
 			GridViewMessage.DataBind();
-			BindPager(recordCount, 0);
+			BindPager(pageCount, 0);
 			ViewState["treeViewSelectedValue"] = "";
 		}
 
 		protected void TreeViewMessage_SelectedNodeChanged(object sender, EventArgs e)
 		{
-			int recordCount;
-			GridViewMessage.DataSource = QueryInquiry("", 0, out recordCount);
+			int pageCount;
+			GridViewMessage.DataSource = QueryInquiry("", 0, out pageCount);
 			GridViewMessage.DataBind();
-			BindPager(recordCount, 0);
+			BindPager(pageCount, 0);
 			ViewState["treeViewSelectedValue"] = "";
 		}
 
@@ -105,16 +105,16 @@ namespace DorreVan
 			{
 				strQuery = DropDownListQuery.SelectedValue + "/" + EscapeSql(textQuery.Value) + LookupText(228);
 			}
-			int recordCount;
-			GridViewMessage.DataSource = QueryInquiry(strQuery, 0, out recordCount);
+			int pageCount;
+			GridViewMessage.DataSource = QueryInquiry(strQuery, 0, out pageCount);
 			GridViewMessage.DataBind();
-			BindPager(recordCount, 0);
+			BindPager(pageCount, 0);
 			ViewState["treeViewSelectedValue"] = strQuery;
 		}
 
 		protected void ButtonDeleteMessage_Click(object sender, EventArgs e)
 		{
-			bool chButtonX = false;
+			bool anyChecked = false;
 			DataRow staffRow = ((DataTable)ViewState[LookupText(9750)]).Rows[0];
 			int id = (int)staffRow["login_id"];
 			int staffId = (int)staffRow["staff_id"];
@@ -123,7 +123,7 @@ namespace DorreVan
 				CheckBox controlCheckBox = (CheckBox)GridViewMessage.Rows[index].Cells[0].FindControl("CheckBoxSelect");
 				if (controlCheckBox.Checked)
 				{
-					chButtonX = true;
+					anyChecked = true;
 					int dataKeyInquiry = (int)GridViewMessage.DataKeys[index]["staff_id"];
 					Data objData = new Data();
 					if (id != 1 || staffId == dataKeyInquiry)
@@ -137,14 +137,14 @@ namespace DorreVan
 				}
 			}
 
-			if (chButtonX)
+			if (anyChecked)
 			{
 				DropDownList listGo = (DropDownList)GridViewMessage.BottomPagerRow.Cells[0].FindControl("DropDownListGo");
 				int indexPage = listGo.SelectedIndex;
-				int recordCount;
-				GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out recordCount);
+				int pageCount;
+				GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out pageCount);
 				GridViewMessage.DataBind();
-				BindPager(recordCount, indexPage < recordCount ? indexPage : recordCount - 1);
+				BindPager(pageCount, indexPage < pageCount ? indexPage : pageCount - 1);
 			}
 			else
 			{
@@ -183,10 +183,10 @@ namespace DorreVan
 			{
 				return;
 			}
-			int recordCount;
-			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], 0, out recordCount);
+			int pageCount;
+			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], 0, out pageCount);
 			GridViewMessage.DataBind();
-			BindPager(recordCount, 0);
+			BindPager(pageCount, 0);
 		}
 
 		protected void LinkButtonPrev_Click(object sender, EventArgs e)
@@ -198,10 +198,10 @@ namespace DorreVan
 				return;
 			}
 			indexPage--;
-			int recordCount;
-			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out recordCount);
+			int pageCount;
+			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out pageCount);
 			GridViewMessage.DataBind();
-			BindPager(recordCount, indexPage);
+			BindPager(pageCount, indexPage);
 		}
 
 		protected void LinkButtonNext_Click(object sender, EventArgs e)
@@ -210,15 +210,15 @@ namespace DorreVan
 			DropDownList listGo = (DropDownList)tableCell.FindControl("DropDownListGo");
 			int indexPage = listGo.SelectedIndex;
 			Label labelPages = (Label)tableCell.FindControl("LabelPages");
-			int recordCount = Int32.Parse(labelPages.Text);
-			if (indexPage >= recordCount - 1)
+			int pageCount = Int32.Parse(labelPages.Text);
+			if (indexPage >= pageCount - 1)
 			{
 				return;
 			}
 			indexPage++;
-			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out recordCount);
+			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out pageCount);
 			GridViewMessage.DataBind();
-			BindPager(recordCount, indexPage);
+			BindPager(pageCount, indexPage);
 		}
 
 		protected void LinkButtonLast_Click(object sender, EventArgs e)
@@ -227,24 +227,24 @@ namespace DorreVan
 			DropDownList listGo = (DropDownList)tableCell.FindControl("DropDownListGo");
 			int indexPage = listGo.SelectedIndex;
 			Label labelPages = (Label)tableCell.FindControl("LabelPages");
-			int recordCount = Int32.Parse(labelPages.Text);
-			if (indexPage == recordCount - 1)
+			int pageCount = Int32.Parse(labelPages.Text);
+			if (indexPage == pageCount - 1)
 			{
 				return;
 			}
-			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], recordCount - 1, out recordCount);
+			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], pageCount - 1, out pageCount);
 			GridViewMessage.DataBind();
-			BindPager(recordCount, recordCount - 1);
+			BindPager(pageCount, pageCount - 1);
 		}
 
 		protected void DropDownListGo_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			DropDownList listGo = (DropDownList)GridViewMessage.BottomPagerRow.Cells[0].FindControl("DropDownListGo");
 			int indexPage = listGo.SelectedIndex;
-			int recordCount;
-			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out recordCount);
+			int pageCount;
+			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out pageCount);
 			GridViewMessage.DataBind();
-			BindPager(recordCount, indexPage);
+			BindPager(pageCount, indexPage);
 		}
 
 		protected void DropDownListPageSize_SelectedIndexChanged(object sender, EventArgs e)
@@ -256,10 +256,10 @@ namespace DorreVan
 			DropDownList listGo = (DropDownList)tableCell.FindControl("DropDownListGo");
 			int selectedPageIndex = listGo.SelectedIndex;
 
-			int recordCount;
-			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], selectedPageIndex, out recordCount);
+			int pageCount;
+			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], selectedPageIndex, out pageCount);
 			GridViewMessage.DataBind();
-			BindPager(recordCount, selectedPageIndex < recordCount ? selectedPageIndex : recordCount - 1);
+			BindPager(pageCount, selectedPageIndex < pageCount ? selectedPageIndex : pageCount - 1);
 		}
 
 		protected void GridViewMessage_DataBound(object sender, EventArgs e)
@@ -334,10 +334,10 @@ namespace DorreVan
 			int indexPage = GridViewMessage.BottomPagerRow == null
 				? 0
 				: ((DropDownList)GridViewMessage.BottomPagerRow.Cells[0].FindControl("DropDownListGo")).SelectedIndex;
-			int recordCount;
-			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out recordCount);
+			int pageCount;
+			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out pageCount);
 			GridViewMessage.DataBind();
-			BindPager(recordCount, indexPage);
+			BindPager(pageCount, indexPage);
 			addMessageMessage.Style.Add("visibility", LookupText(10182));
 		}
 
@@ -350,8 +350,8 @@ namespace DorreVan
 
 			feedbackMessage.Style.Add("visibility", "visible");
 			DataKey dataKeyInquiry = GridViewMessage.DataKeys[Int32.Parse((string)e.CommandArgument)];
-			int recordCount;
-			DataTable dt = QueryInquiry(LookupText(11164) + dataKeyInquiry["staff_id"], 0, out recordCount);
+			int pageCount;
+			DataTable dt = QueryInquiry(LookupText(11164) + dataKeyInquiry["staff_id"], 0, out pageCount);
 			DataRow dtRow = dt.Rows[0];
 			LabelID.Text = dtRow["staff_id"].ToString();
 			LabelIdentityX2.Text = (string)dtRow["staff_title"];
@@ -402,35 +402,35 @@ namespace DorreVan
 			LabelFeedback.Text = textAreaFeedback.Value;
 
 			int indexPage = ((DropDownList)GridViewMessage.BottomPagerRow.Cells[0].FindControl("DropDownListGo")).SelectedIndex;
-			int recordCount;
-			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out recordCount);
+			int pageCount;
+			GridViewMessage.DataSource = QueryInquiry((string)ViewState["treeViewSelectedValue"], indexPage, out pageCount);
 			GridViewMessage.DataBind();
-			BindPager(recordCount, indexPage);
+			BindPager(pageCount, indexPage);
 			feedbackMessage.Style.Add("visibility", LookupText(10182));
 		}
 
-		private DataTable QueryInquiry(string sqlChar, int listItem, out int recordCount)
+		private DataTable QueryInquiry(string condition, int pageIndex, out int pageCount)
 		{
 			DataRow dtRow = ((DataTable)ViewState[LookupText(9750)]).Rows[0];
-			sqlChar = sqlChar == "" ? "" : sqlChar + LookupText(10284);
+			condition = condition == "" ? "" : condition + LookupText(10284);
 			if ((int)dtRow["login_id"] != 1)
 			{
-				sqlChar = sqlChar + "and inquiry.staff_id = " + dtRow["staff_id"];
+				condition = condition + "and inquiry.staff_id = " + dtRow["staff_id"];
 			}
 			else
 			{
-				sqlChar = sqlChar + LookupText(11424);
+				condition = condition + LookupText(11424);
 			}
 			string treeViewSelectedValue = TreeViewMessage.SelectedValue;
 			if (treeViewSelectedValue != null)
 			{
 				if (treeViewSelectedValue == LookupText(4926))
 				{
-					sqlChar = sqlChar + LookupText(11478);
+					condition = condition + LookupText(11478);
 				}
 				else if (treeViewSelectedValue == LookupText(10298))
 				{
-					sqlChar = sqlChar + LookupText(11562);
+					condition = condition + LookupText(11562);
 				}
 			}
 			int cPageSize = GridViewMessage.PageSize;
@@ -446,27 +446,27 @@ namespace DorreVan
 					"inquiry.inquiry_id,staff.staff_id,staff.staff_name as staff_name,staff.staff_title as staff_title,department.department_id,department.department_title as department_title," +
 					"inquiry.inquiry_message as inquiry_message,staff.staff_name as staff_comment,staff.staff_title as staff_comment_title,inquiry.inquiry_comment," +
 					"inquiry.inquiry_comment_time,inquiry.inquiry_state,inquiry.inquiry_create,inquiry.inquiry_update,inquiry.inquiry_creator_id,inquiry.inquiry_updater_id",
-					sqlChar,
+					condition,
 					"inquiry.inquiry_update desc",
-					cPageSize, listItem, out recordCount).Tables[0];
+					cPageSize, pageIndex, out pageCount).Tables[0];
 		}
 
-		private void BindPager(int recordCount, int indexPageSize)
+		private void BindPager(int pageCount, int pageIndex)
 		{
 			if (GridViewMessage.BottomPagerRow == null) return;
 			TableCell tableCell = GridViewMessage.BottomPagerRow.Cells[0];
 			DropDownList listPageSize = (DropDownList)tableCell.FindControl("DropDownListPageSize");
 			listPageSize.SelectedValue = GridViewMessage.PageSize.ToString(CultureInfo.InvariantCulture);
 			Label labelPages = (Label)tableCell.FindControl("LabelPages");
-			labelPages.Text = recordCount.ToString(CultureInfo.InvariantCulture);
+			labelPages.Text = pageCount.ToString(CultureInfo.InvariantCulture);
 			DropDownList listGo = (DropDownList)tableCell.FindControl("DropDownListGo");
-			for (int i = 0; i < recordCount; i++)
+			for (int i = 0; i < pageCount; i++)
 			{
 				int currentPages = i + 1;
 				ListItem litem = new ListItem(currentPages.ToString(CultureInfo.InvariantCulture));
 				listGo.Items.Add(litem);
 			}
-			listGo.SelectedIndex = indexPageSize;
+			listGo.SelectedIndex = pageIndex;
 		}
 
 		private static string EscapeSql(string value)
