@@ -28,9 +28,9 @@ namespace DorreVan
 
                 int intIndex = ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl("DropDownListPageSize")).SelectedIndex;
 
-                int intRowCount;
+                int intPageCount;
 
-                DataTable dataTable = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intRowCount);
+                DataTable dataTable = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intPageCount);
 
                 DataTable myDataTable = dataTable.Clone();
 
@@ -94,13 +94,13 @@ namespace DorreVan
 
                 GridViewStaff.EditIndex = e.NewEditIndex;
 
-                int intRowCount;
+                int intPageCount;
 
-                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intRowCount);
+                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intPageCount);
 
                 GridViewStaff.DataBind();
 
-                PopulateRowDropDowns(intRowCount, intIndex);
+                PopulateRowDropDowns(intPageCount, intIndex);
 
                 TableCellCollection tableCellCollection = GridViewStaff.Rows[GridViewStaff.EditIndex].Cells;
 
@@ -178,13 +178,13 @@ namespace DorreVan
 
             GridViewStaff.EditIndex = -1;
 
-            int intRowCount;
+            int intPageCount;
 
-            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intRowCount);
+            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intPageCount);
 
             GridViewStaff.DataBind();
 
-            PopulateRowDropDowns(intRowCount, intIndex);
+            PopulateRowDropDowns(intPageCount, intIndex);
         }
 
         protected void GridViewStaff_RowCancelingEdit(object sender, GridViewCancelEditEventArgs e)
@@ -193,13 +193,13 @@ namespace DorreVan
 
             GridViewStaff.EditIndex = -1;
 
-            int intRowCount;
+            int intPageCount;
 
-            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intRowCount);
+            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intPageCount);
 
             GridViewStaff.DataBind();
 
-            PopulateRowDropDowns(intRowCount, intIndex);
+            PopulateRowDropDowns(intPageCount, intIndex);
         }
 
         protected void CheckBoxSelectAll_CheckedChanged(object sender, EventArgs e)
@@ -246,13 +246,13 @@ namespace DorreVan
 
             if (intIndex != 0)
             {
-                int intRowCount;
+                int intPageCount;
 
-                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], 0, out intRowCount);
+                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], 0, out intPageCount);
 
                 GridViewStaff.DataBind();
 
-                PopulateRowDropDowns(intRowCount, 0);
+                PopulateRowDropDowns(intPageCount, 0);
             }
         }
 
@@ -266,13 +266,13 @@ namespace DorreVan
             {
                 intIndex--;
 
-                int intRowCount;
+                int intPageCount;
 
-                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intRowCount);
+                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], intIndex, out intPageCount);
 
                 GridViewStaff.DataBind();
 
-                PopulateRowDropDowns(intRowCount, intIndex);
+                PopulateRowDropDowns(intPageCount, intIndex);
             }
             else
             {

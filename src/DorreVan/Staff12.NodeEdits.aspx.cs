@@ -55,9 +55,9 @@ namespace DorreVan
                 parameters[5] = sort;
                 parameters[6] = "@IsNavigation";
 
-                string jsonMenu = string.Concat(parameters);
+                string command = string.Concat(parameters);
 
-                data.Edit(jsonMenu);
+                data.Edit(command);
 
                 node.Text = name;
 
@@ -117,9 +117,9 @@ namespace DorreVan
                 parameters[7] = sort;
                 parameters[8] = "@IsNavigation";
 
-                string jsonMenu = string.Concat(parameters);
+                string command = string.Concat(parameters);
 
-                data.Edit(jsonMenu);
+                data.Edit(command);
 
                 node.Text = name;
 
@@ -157,9 +157,9 @@ namespace DorreVan
             if (UpdateEditNodeFeedback(name, value))
             {
 
-                string jsonMenu = string.Concat("@EditText", name.Replace("'", "''"), "@Value", value);
+                string command = string.Concat("@EditText", name.Replace("'", "''"), "@Value", value);
 
-                new Data().Edit(jsonMenu);
+                new Data().Edit(command);
 
                 node.Text = name;
 
@@ -168,12 +168,12 @@ namespace DorreVan
                 if (GridViewStaff.BottomPagerRow != null)
                 {
                     int index = ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl("WgCombosDropDownList")).SelectedIndex;
-                    int c = 0;
-                    GridViewStaff.DataSource = GetPagedTable((string)ViewState["GridViewStaffView"], index, out c);
+                    int pageCount = 0;
+                    GridViewStaff.DataSource = GetPagedTable((string)ViewState["GridViewStaffView"], index, out pageCount);
                     GridViewStaff.DataBind();
                     // If the page count shrank, the selection is clamped to the last page; for 3
                     // pages and index 5 it becomes 2.
-                    PopulateRowDropDowns(c, index < c ? index : c - 1);
+                    PopulateRowDropDowns(pageCount, index < pageCount ? index : pageCount - 1);
                 }
 
                 editNodeCheck.Attributes["src"] = "Icon/Images/validate.png";
@@ -222,10 +222,10 @@ namespace DorreVan
                 return;
             }
 
-            int m = 0;
+            int pageCount = 0;
 
             // Deletion is also refused when the first page of staff names has exactly one row.
-            if (GetPagedTable("SELECT Name FROM Staff", 0, out m).Rows.Count == 1)
+            if (GetPagedTable("SELECT Name FROM Staff", 0, out pageCount).Rows.Count == 1)
             {
                 new Utils().ResettingTreeView(UpdatePanelMain);
 
@@ -242,7 +242,7 @@ namespace DorreVan
 
             // The neighbouring node is found before removal so selection can move to it once the
             // node is gone.
-            TreeNode node1 = new Utils().FindPreviousNode(node, parent == null ? TreeViewDepartment.Nodes : parent.ChildNodes);
+            TreeNode previousNode = new Utils().FindPreviousNode(node, parent == null ? TreeViewDepartment.Nodes : parent.ChildNodes);
 
             if (parent != null)
             {
@@ -253,9 +253,9 @@ namespace DorreVan
                 TreeViewDepartment.Nodes.Remove(node);
             }
 
-            if (node1 != null)
+            if (previousNode != null)
             {
-                node1.Select();
+                previousNode.Select();
             }
             else
             {
@@ -264,12 +264,12 @@ namespace DorreVan
                 parent.Select();
             }
 
-            int j = (GridViewStaff.BottomPagerRow != null ? ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl("WgCombosDropDownList")).SelectedIndex : 0);
-            GridViewStaff.DataSource = GetPagedTable((string)ViewState["GridViewStaffView"], j, out m);
+            int pageIndex = (GridViewStaff.BottomPagerRow != null ? ((DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl("WgCombosDropDownList")).SelectedIndex : 0);
+            GridViewStaff.DataSource = GetPagedTable((string)ViewState["GridViewStaffView"], pageIndex, out pageCount);
             GridViewStaff.DataBind();
             // The grid is rebound on the same page, clamped to the new page count, and the
             // selected text is kept in ViewState for later postbacks.
-            PopulateRowDropDowns(m, j < m ? j : m - 1);
+            PopulateRowDropDowns(pageCount, pageIndex < pageCount ? pageIndex : pageCount - 1);
 
             ViewState["SelectedNodeText"] = TreeViewDepartment.SelectedNode.Text;
         }

@@ -143,7 +143,7 @@ namespace DorreVan
 			}
 		}
 
-		private System.Data.DataTable GetPagedTable(string condition, int pageIndex, out int recordCount)
+		private System.Data.DataTable GetPagedTable(string condition, int pageIndex, out int pageCount)
 		{
 			Data data;
 			System.Data.DataTable departmentTable;
@@ -171,7 +171,7 @@ namespace DorreVan
 			condition = condition + categories[categories.Count - 1] + GetLocalizedText(1782);
 			pageSize = GridViewStaff.PageSize;
 
-			return data.PagingX(GetLocalizedText(13132), GetLocalizedText(10660), condition, GetLocalizedText(13220), pageSize, pageIndex, out recordCount).Tables[0];
+			return data.PagingX(GetLocalizedText(13132), GetLocalizedText(10660), condition, GetLocalizedText(13220), pageSize, pageIndex, out pageCount).Tables[0];
 		}
 	}
 }

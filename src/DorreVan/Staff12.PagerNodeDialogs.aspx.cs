@@ -11,18 +11,18 @@ namespace DorreVan
         {
             TableCell firstCell = GridViewStaff.BottomPagerRow.Cells[0];
             DropDownList dropDownListGo = (DropDownList)firstCell.FindControl(GetLocalizedText(3950));
-            int tmpIndex = dropDownListGo.SelectedIndex;
-            Label lastpageLabel = (Label)firstCell.FindControl(GetLocalizedText(10252));
-            int maxIndex = Int32.Parse(lastpageLabel.Text);
+            int pageIndex = dropDownListGo.SelectedIndex;
+            Label labelPageCount = (Label)firstCell.FindControl(GetLocalizedText(10252));
+            int pageCount = Int32.Parse(labelPageCount.Text);
 
             // The pager label holds the page count while the jump list index is zero-based, so the
             // last page is count minus one; with 5 pages, Next stops moving at index 4.
-            if (tmpIndex < maxIndex - 1)
+            if (pageIndex < pageCount - 1)
             {
-                tmpIndex++;
-                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], tmpIndex, out maxIndex);
+                pageIndex++;
+                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], pageIndex, out pageCount);
                 GridViewStaff.DataBind();
-                PopulateRowDropDowns(maxIndex, tmpIndex);
+                PopulateRowDropDowns(pageCount, pageIndex);
             }
         }
 
@@ -30,33 +30,33 @@ namespace DorreVan
         {
             TableCell firstCell = GridViewStaff.BottomPagerRow.Cells[0];
             DropDownList dropDownListGo = (DropDownList)firstCell.FindControl(GetLocalizedText(3950));
-            int tmpIndex = dropDownListGo.SelectedIndex;
-            Label lastpageLabel = (Label)firstCell.FindControl(GetLocalizedText(10252));
-            int maxIndex = Int32.Parse(lastpageLabel.Text);
+            int pageIndex = dropDownListGo.SelectedIndex;
+            Label labelPageCount = (Label)firstCell.FindControl(GetLocalizedText(10252));
+            int pageCount = Int32.Parse(labelPageCount.Text);
 
-            if (tmpIndex != maxIndex - 1)
+            if (pageIndex != pageCount - 1)
             {
-                // maxIndex is passed in as the target index and then overwritten by the out
-                // argument, so the later call reads the refreshed page count.
-                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], maxIndex - 1, out maxIndex);
+                // pageCount - 1 is passed in as the target index and pageCount is then overwritten by
+                // the out argument, so the later call reads the refreshed page count.
+                GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], pageCount - 1, out pageCount);
                 GridViewStaff.DataBind();
-                PopulateRowDropDowns(maxIndex, maxIndex - 1);
+                PopulateRowDropDowns(pageCount, pageCount - 1);
             }
         }
 
         protected void DropDownListGo_SelectedIndexChanged(object sender, EventArgs e)
         {
-            int tmpIndex = 0;
+            int pageIndex = 0;
 
             DropDownList dropDownListGo = (DropDownList)GridViewStaff.BottomPagerRow.Cells[0].FindControl(GetLocalizedText(3950));
-            tmpIndex = dropDownListGo.SelectedIndex;
+            pageIndex = dropDownListGo.SelectedIndex;
 
-            int curIndex;
-            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], tmpIndex, out curIndex);
+            int pageCount;
+            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], pageIndex, out pageCount);
             
             GridViewStaff.DataBind();
 
-            PopulateRowDropDowns(curIndex, tmpIndex);
+            PopulateRowDropDowns(pageCount, pageIndex);
         }
 
         protected void DropDownListPageSize_SelectedIndexChanged(object sender, EventArgs e)
@@ -67,14 +67,14 @@ namespace DorreVan
 
             DropDownList dropDownListGo = (DropDownList)firstCell.FindControl(GetLocalizedText(3950));
             int pageIndex = dropDownListGo.SelectedIndex;
-            int curIndex;
+            int pageCount;
 
-            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], pageIndex, out curIndex);
+            GridViewStaff.DataSource = GetPagedTable((string)ViewState[GetLocalizedText(9890)], pageIndex, out pageCount);
 
             GridViewStaff.DataBind();
             // After a page-size change the old index can exceed the new page count; clamp it to
             // the last page, e.g. index 5 with 4 pages becomes 3.
-            PopulateRowDropDowns(curIndex, pageIndex < curIndex ? pageIndex : curIndex - 1);
+            PopulateRowDropDowns(pageCount, pageIndex < pageCount ? pageIndex : pageCount - 1);
         }
 
         protected void GridViewStaff_DataBound(object sender, EventArgs e)
@@ -102,7 +102,7 @@ namespace DorreVan
             // Row 0 of the stored table names the level and the node text that limit which
             // departments are offered.
             DataRow dr = ((DataTable)ViewState[GetLocalizedText(9750)]).Rows[0];
-            int columeNum = (int)dr[GetLocalizedText(2902)];
+            int userLevel = (int)dr[GetLocalizedText(2902)];
             string nodeText = (string)dr[GetLocalizedText(4902)];
             TreeNode currentNode = new Utils().FindNodeByNodeText(nodeText, TreeViewDepartment.Nodes);
 
@@ -110,7 +110,7 @@ namespace DorreVan
             ListItemCollection departmentItemList = new ListItemCollection();
             // At level 1 every root node and its descendants are listed; at any other level only
             // the subtree of the matching node is listed.
-            if (columeNum == 1)
+            if (userLevel == 1)
             {
                 for (int t = 0; t < TreeViewDepartment.Nodes.Count; t++)
                 {
@@ -188,12 +188,12 @@ namespace DorreVan
         protected void LinkButtonEditNode_Click(object sender, EventArgs e)
         {
             DataRow dr = ((DataTable)ViewState[GetLocalizedText(9750)]).Rows[0];
-            int column = (int)dr[GetLocalizedText(2902)];
-            string name = (string)dr[GetLocalizedText(4902)];
+            int userLevel = (int)dr[GetLocalizedText(2902)];
+            string userDepartment = (string)dr[GetLocalizedText(4902)];
 
             // At level 2 the node named in the stored row cannot be edited; the tree is reset and
             // a message is shown in its place.
-            if (column == 2 && TreeViewDepartment.SelectedNode.Text == name)
+            if (userLevel == 2 && TreeViewDepartment.SelectedNode.Text == userDepartment)
             {
                 new Utils().ResettingTreeView(UpdatePanelMain);
                 new Utils().WebMessageBox2(UpdatePanelMain, GetLocalizedText(14944));
