@@ -35,7 +35,7 @@ namespace DorreVan
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            int t;
+            int totalPages;
             DataTable dt;
             dt = new Auth().GetValidatedStaffTable();
             if (dt == null)
@@ -54,13 +54,13 @@ namespace DorreVan
 
             if (!IsPostBack)
             {
-                GridViewRole1.DataSource = GetLevelRoles("", 0, out t);
+                GridViewRole1.DataSource = GetLevelRoles("", 0, out totalPages);
                 GridViewRole1.DataBind();
-                SetPager1(t, 0);
+                SetPager1(totalPages, 0);
 
-                GridViewRole2.DataSource = GetAvailableRoles("", 0, out t);
+                GridViewRole2.DataSource = GetAvailableRoles("", 0, out totalPages);
                 GridViewRole2.DataBind();
-                SetPager2(t, 0);
+                SetPager2(totalPages, 0);
 
                 ViewState["TextQuery1"] = "";
                 ViewState["TextQuery2"] = "";
@@ -69,49 +69,49 @@ namespace DorreVan
 
         protected void TreeViewRole_SelectedNodeChanged(object sender, EventArgs e)
         {
-            int t;
-            GridViewRole1.DataSource = GetLevelRoles("", 0, out t);
+            int totalPages;
+            GridViewRole1.DataSource = GetLevelRoles("", 0, out totalPages);
             GridViewRole1.DataBind();
-            SetPager1(t, 0);
+            SetPager1(totalPages, 0);
             ViewState["TextQuery1"] = "";
         }
 
         protected void ButtonQuery1_Click(object sender, EventArgs e)
         {
-            string s;
-            s = (textQuery1.Value == "") ?
+            string where;
+            where = (textQuery1.Value == "") ?
                 "" : DropDownListQuery1.SelectedValue + " LIKE N'%" + textQuery1.Value.Replace("'", "''") + "%'";
 
-            int t;
+            int totalPages;
 
-            GridViewRole1.DataSource = GetLevelRoles(s, 0, out t);
+            GridViewRole1.DataSource = GetLevelRoles(where, 0, out totalPages);
             GridViewRole1.DataBind();
 
-            SetPager1(t, 0);
-            ViewState["TextQuery1"] = s;
+            SetPager1(totalPages, 0);
+            ViewState["TextQuery1"] = where;
         }
 
         protected void ButtonQuery2_Click(object sender, EventArgs e)
         {
-            string s;
+            string where;
 
-            s = (textQuery2.Value == "") ?
+            where = (textQuery2.Value == "") ?
                 "" : DropDownListQuery2.SelectedValue + " LIKE N'%" + textQuery2.Value.Replace("'", "''") + "%'";
 
-            int t;
-            GridViewRole2.DataSource = GetAvailableRoles(s, 0, out t);
+            int totalPages;
+            GridViewRole2.DataSource = GetAvailableRoles(where, 0, out totalPages);
             GridViewRole2.DataBind();
 
-            SetPager2(t, 0);
-            ViewState["TextQuery2"] = s;
+            SetPager2(totalPages, 0);
+            ViewState["TextQuery2"] = where;
         }
 
         protected void ButtonDeleteRole_Click(object sender, EventArgs e)
         {
-            bool h = false;
+            bool anyChecked = false;
             int i;
             CheckBox cb;
-            string s;
+            string uid;
 
             i = 0;
             while (i < GridViewRole1.Rows.Count)
@@ -119,15 +119,15 @@ namespace DorreVan
                 cb = (CheckBox)GridViewRole1.Rows[i].Cells[0].FindControl("CheckBoxSelect1");
                 if (cb.Checked)
                 {
-                    h = true;
-                    s = GridViewRole1.DataKeys[i].Values["UID"].ToString();
-                    new Data().Edit("DELETE FROM cms_Role WHERE UID = " + s);
+                    anyChecked = true;
+                    uid = GridViewRole1.DataKeys[i].Values["UID"].ToString();
+                    new Data().Edit("DELETE FROM cms_Role WHERE UID = " + uid);
                 }
 
                 i++;
             }
 
-            if (!h)
+            if (!anyChecked)
             {
                 new Utils().ResettingTreeView(UpdatePanelMain);
                 new Utils().WebMessageBox2(UpdatePanelMain, @"آیتم درخواستی جهت حذف انتخاب نگردیده است." + "\\n" + @"لطفاً ابتدا سمت های مورد  نظر را از لیست نشان داده شده علامت نمایید.");
@@ -135,16 +135,16 @@ namespace DorreVan
             }
 
             int page1 = ((DropDownList)GridViewRole1.BottomPagerRow.Cells[0].FindControl("DropDownListGo1")).SelectedIndex;
-            int t1;
-            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, page1, out t1);
+            int totalPages1;
+            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, page1, out totalPages1);
             GridViewRole1.DataBind();
-            SetPager1(t1, (page1 < t1) ? page1 : t1 - 1);
+            SetPager1(totalPages1, (page1 < totalPages1) ? page1 : totalPages1 - 1);
 
             int page2 = (GridViewRole2.BottomPagerRow != null) ? ((DropDownList)GridViewRole2.BottomPagerRow.Cells[0].FindControl("DropDownListGo2")).SelectedIndex : 0;
-            int t2;
-            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, page2, out t2);
+            int totalPages2;
+            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, page2, out totalPages2);
             GridViewRole2.DataBind();
-            SetPager2(t2, page2);
+            SetPager2(totalPages2, page2);
         }
 
         protected void ButtonAddRole_Click(object sender, EventArgs e)
@@ -181,7 +181,7 @@ namespace DorreVan
                 }
             }
 
-            bool h = false;
+            bool anyChecked = false;
             int i;
             CheckBox cb;
             string id;
@@ -193,7 +193,7 @@ namespace DorreVan
                 cb = (CheckBox)GridViewRole2.Rows[i].Cells[0].FindControl("CheckBoxSelect2");
                 if (cb.Checked)
                 {
-                    h = true;
+                    anyChecked = true;
                     id = GridViewRole2.DataKeys[i].Values["UID"].ToString();
                     typeId = TreeViewRole.SelectedValue;
                     if (typeId == "")
@@ -209,7 +209,7 @@ namespace DorreVan
                 i++;
             }
 
-            if (!h)
+            if (!anyChecked)
             {
                 new Utils().ResettingTreeView(UpdatePanelMain);
                 new Utils().WebMessageBox2(UpdatePanelMain, @"لطفاً ابتدا سمت های مورد  نظر را از لیست نشان داده شده علامت نمایید.");
@@ -217,16 +217,16 @@ namespace DorreVan
             }
 
             int page1 = (GridViewRole1.BottomPagerRow != null) ? ((DropDownList)GridViewRole1.BottomPagerRow.Cells[0].FindControl("DropDownListGo1")).SelectedIndex : 0;
-            int t1;
-            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, page1, out t1);
+            int totalPages1;
+            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, page1, out totalPages1);
             GridViewRole1.DataBind();
-            SetPager1(t1, page1);
+            SetPager1(totalPages1, page1);
 
             int page2 = ((DropDownList)GridViewRole2.BottomPagerRow.Cells[0].FindControl("DropDownListGo2")).SelectedIndex;
-            int t2;
-            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, page2, out t2);
+            int totalPages2;
+            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, page2, out totalPages2);
             GridViewRole2.DataBind();
-            SetPager2(t2, (page2 < t2) ? page2 : t2 - 1);
+            SetPager2(totalPages2, (page2 < totalPages2) ? page2 : totalPages2 - 1);
         }
 
         protected void CheckBoxSelectAll1_CheckedChanged(object sender, EventArgs e)
@@ -274,55 +274,55 @@ namespace DorreVan
 
         protected void CheckBoxSelect1_CheckedChanged(object sender, EventArgs e)
         {
-            bool b = true;
+            bool allChecked = true;
             CheckBox cbSelectAll;
             int i = 0;
             while (i <= GridViewRole1.Rows.Count - 1)
             {
                 CheckBox cb = (CheckBox)GridViewRole1.Rows[i].Cells[0].FindControl("CheckBoxSelect1");
-                b = (b) ? cb.Checked : false;
+                allChecked = (allChecked) ? cb.Checked : false;
                 i++;
             }
 
             cbSelectAll = (CheckBox)GridViewRole1.HeaderRow.Cells[0].FindControl("CheckBoxSelectAll1");
-            cbSelectAll.Checked = (b) ? true : false;
+            cbSelectAll.Checked = (allChecked) ? true : false;
         }
 
         protected void CheckBoxSelect2_CheckedChanged(object sender, EventArgs e)
         {
-            bool b = true;
+            bool allChecked = true;
             CheckBox cbSelectAll;
             int i = 0;
             while (i <= GridViewRole2.Rows.Count - 1)
             {
                 CheckBox cb = (CheckBox)GridViewRole2.Rows[i].Cells[0].FindControl("CheckBoxSelect2");
-                b = (b) ? cb.Checked : false;
+                allChecked = (allChecked) ? cb.Checked : false;
                 i++;
             }
 
             cbSelectAll = (CheckBox)GridViewRole2.HeaderRow.Cells[0].FindControl("CheckBoxSelectAll2");
-            cbSelectAll.Checked = (b) ? true : false;
+            cbSelectAll.Checked = (allChecked) ? true : false;
         }
 
         protected void LinkButtonFirst1_Click(object sender, EventArgs e)
         {
             int page;
-            int t;
+            int totalPages;
             page = ((DropDownList)GridViewRole1.BottomPagerRow.Cells[0].FindControl("DropDownListGo1")).SelectedIndex;
             if (page == 0)
             {
                 return;
             }
 
-            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, 0, out t);
+            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, 0, out totalPages);
             GridViewRole1.DataBind();
-            SetPager1(t, 0);
+            SetPager1(totalPages, 0);
         }
 
         protected void LinkButtonPrev1_Click(object sender, EventArgs e)
         {
             int page;
-            int t;
+            int totalPages;
 
             page = ((DropDownList)GridViewRole1.BottomPagerRow.Cells[0].FindControl("DropDownListGo1")).SelectedIndex;
             if (page <= 0)
@@ -332,10 +332,10 @@ namespace DorreVan
 
             page--;
 
-            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, page, out t);
+            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, page, out totalPages);
             GridViewRole1.DataBind();
 
-            SetPager1(t, page);
+            SetPager1(totalPages, page);
         }
 
         protected void LinkButtonNext1_Click(object sender, EventArgs e)
@@ -382,28 +382,28 @@ namespace DorreVan
         protected void DropDownListGo1_SelectedIndexChanged(object sender, EventArgs e)
         {
             int page;
-            int t;
+            int totalPages;
             page = ((DropDownList)GridViewRole1.BottomPagerRow.Cells[0].FindControl("DropDownListGo1")).SelectedIndex;
 
-            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, page, out t);
+            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, page, out totalPages);
             GridViewRole1.DataBind();
 
-            SetPager1(t, page);
+            SetPager1(totalPages, page);
         }
 
         protected void DropDownListPageSize1_SelectedIndexChanged(object sender, EventArgs e)
         {
             TableCell cell;
             DropDownList ddl;
-            int t;
+            int totalPages;
             int page;
             cell = GridViewRole1.BottomPagerRow.Cells[0];
             ddl = (DropDownList)cell.FindControl("DropDownListPageSize1");
             GridViewRole1.PageSize = Convert.ToInt32(ddl.SelectedValue);
             page = ((DropDownList)cell.FindControl("DropDownListGo1")).SelectedIndex;
-            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, page, out t);
+            GridViewRole1.DataSource = GetLevelRoles(ViewState["TextQuery1"] as string, page, out totalPages);
             GridViewRole1.DataBind();
-            SetPager1(t, (page < t) ? page : t - 1);
+            SetPager1(totalPages, (page < totalPages) ? page : totalPages - 1);
         }
 
         protected void LinkButtonFirst2_Click(object sender, EventArgs e)
@@ -414,11 +414,11 @@ namespace DorreVan
                 return;
             }
 
-            int t;
-            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, 0, out t);
+            int totalPages;
+            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, 0, out totalPages);
             GridViewRole2.DataBind();
 
-            SetPager2(t, 0);
+            SetPager2(totalPages, 0);
         }
 
         protected void LinkButtonPrev2_Click(object sender, EventArgs e)
@@ -432,12 +432,12 @@ namespace DorreVan
 
             page--;
 
-            int t;
+            int totalPages;
 
-            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, page, out t);
+            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, page, out totalPages);
             GridViewRole2.DataBind();
 
-            SetPager2(t, page);
+            SetPager2(totalPages, page);
         }
 
         protected void LinkButtonNext2_Click(object sender, EventArgs e)
@@ -478,27 +478,27 @@ namespace DorreVan
         {
             int page;
             page = ((DropDownList)GridViewRole2.BottomPagerRow.Cells[0].FindControl("DropDownListGo2")).SelectedIndex;
-            int t;
+            int totalPages;
 
-            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, page, out t);
+            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, page, out totalPages);
             GridViewRole2.DataBind();
-            SetPager2(t, page);
+            SetPager2(totalPages, page);
         }
 
         protected void DropDownListPageSize2_SelectedIndexChanged(object sender, EventArgs e)
         {
             TableCell cell;
             DropDownList ddl;
-            int t;
+            int totalPages;
             int page;
             cell = GridViewRole2.BottomPagerRow.Cells[0];
             ddl = (DropDownList)cell.FindControl("DropDownListPageSize2");
             GridViewRole2.PageSize = Convert.ToInt32(ddl.SelectedValue);
             page = ((DropDownList)cell.FindControl("DropDownListGo2")).SelectedIndex;
-            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, page, out t);
+            GridViewRole2.DataSource = GetAvailableRoles(ViewState["TextQuery2"] as string, page, out totalPages);
             GridViewRole2.DataBind();
 
-            SetPager2(t, (page < t) ? page : t - 1);
+            SetPager2(totalPages, (page < totalPages) ? page : totalPages - 1);
         }
 
         protected void GridViewRole1_DataBound(object sender, EventArgs e)
